@@ -1,0 +1,9 @@
+using System;
+
+namespace ShopModel
+{
+    public class LoggerException : Exception
+    {
+        public LoggerException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,4 @@
+namespace ShopModel
+{
+    public delegate void ProductSearchEventHandler(ProductSearchCriteria criteria);
+}

@@ -1,0 +1,10 @@
+namespace ShopModel
+{
+    public enum PropertyType
+    {
+        Text = 1,
+        Dictionary,
+        Numeric,
+        MultiDictionary
+    }
+}

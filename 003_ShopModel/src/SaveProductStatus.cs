@@ -1,0 +1,9 @@
+namespace ShopModel
+{
+    public enum SaveProductStatus
+    {
+        Success = 0,
+        Error,
+        NameExist
+    }
+}

@@ -1,0 +1,10 @@
+namespace ShopModel
+{
+    public enum SortMethod
+    {
+        PriceAscending = 1,
+        PriceDescending,
+        NameAscending,
+        NameDescending
+    }
+}
