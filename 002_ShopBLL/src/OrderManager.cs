@@ -544,7 +544,7 @@ namespace ShopBLL
 
                 switch (voucher.Type)
                 {
-                    case VoucherType.Procent:
+                    case VoucherType.Percent:
                         foreach (BasketItem item in basket)
                         {
                             NewBasket.Add(new BasketItem(item.ProductId, item.Name, item.PriceBrutto * (voucher.Value.Value / 100), item.Count, item.VatRateValue));

@@ -552,7 +552,7 @@ namespace ShopBLL
 					tempString.Replace("?VoucherCode?", realization.Voucher.Code.ToString());
 					tempString.Replace("?MinOrderVal?", realization.Voucher.AcceptValue.ToString("F2"));
 					tempString.Replace("?VoucherType?", realization.Voucher.TypeString);
-					if (realization.Voucher.Type != VoucherType.S)
+					if (realization.Voucher.Type != VoucherType.FreeShipment)
 					{
 						tempString.Replace("?VoucherValue?", ((decimal)realization.Voucher.Value).ToString("F2"));
 					}

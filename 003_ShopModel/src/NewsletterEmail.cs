@@ -1,0 +1,9 @@
+namespace ShopModel
+{
+    public class NewsletterEmail
+    {
+        public int NewsID { get; set; }
+        public string Email { get; set; }
+        public int PrefferedLanguageID { get; set; }
+    }
+}

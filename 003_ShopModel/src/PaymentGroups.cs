@@ -1,0 +1,12 @@
+namespace ShopModel
+{
+    public enum PaymentGroups
+    {
+        Instalments,
+        Delivery,
+        Online,
+        Transfer,
+        Delayed,
+        PayPal
+    }
+}

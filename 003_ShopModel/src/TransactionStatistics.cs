@@ -1,0 +1,10 @@
+namespace ShopModel
+{
+    public class TransactionStatistics
+    {
+        public string PaymentName { get; set; }
+        public int TransactionCount { get; set; }
+        public decimal TotalAmount { get; set; }
+        public decimal TotalProfit { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ShopModel
+{
+    public class View
+    {
+        public int? ViewID { get; set; }
+        public string Name { get; set; }
+        public string Content { get; set; }
+    }
+}

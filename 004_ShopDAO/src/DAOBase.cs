@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using Npgsql;
+
+namespace ShopDAO
+{
+    /// <summary>
+    /// Common base of the data access classes: a connection per call to the shop database
+    /// named by the "ShopConnectionString" connection string of web.config.
+    /// </summary>
+    public abstract class DAOBase
+    {
+        protected NpgsqlConnection OpenConnection()
+        {
+            NpgsqlConnection connection = new NpgsqlConnection(ConfigurationManager.ConnectionStrings["ShopConnectionString"].ConnectionString);
+            connection.Open();
+            return connection;
+        }
+
+        protected NpgsqlCommand CreateCommand(NpgsqlConnection connection, string sql, params object[] parameters)
+        {
+            NpgsqlCommand command = new NpgsqlCommand(sql, connection);
+            for (int i = 0; i < parameters.Length; i++)
+                command.Parameters.AddWithValue("p" + i, parameters[i] ?? DBNull.Value);
+            return command;
+        }
+
+        /// <summary>Runs a statement with the parameters @p0, @p1, ... and returns the rows it touched.</summary>
+        protected int Execute(string sql, params object[] parameters)
+        {
+            using (NpgsqlConnection connection = OpenConnection())
+            using (NpgsqlCommand command = CreateCommand(connection, sql, parameters))
+            {
+                return command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>Runs a query with the parameters @p0, @p1, ... and returns the first column of its first row, or null.</summary>
+        protected object Scalar(string sql, params object[] parameters)
+        {
+            using (NpgsqlConnection connection = OpenConnection())
+            using (NpgsqlCommand command = CreateCommand(connection, sql, parameters))
+            {
+                object result = command.ExecuteScalar();
+                return result == DBNull.Value ? null : result;
+            }
+        }
+
+        /// <summary>Runs a query with the parameters @p0, @p1, ... and reads each row with the given method.</summary>
+        protected List<T> Query<T>(string sql, Func<NpgsqlDataReader, T> read, params object[] parameters)
+        {
+            List<T> list = new List<T>();
+            using (NpgsqlConnection connection = OpenConnection())
+            using (NpgsqlCommand command = CreateCommand(connection, sql, parameters))
+            using (NpgsqlDataReader reader = command.ExecuteReader())
+            {
+                while (reader.Read())
+                    list.Add(read(reader));
+            }
+            return list;
+        }
+
+        /// <summary>Like Query, but returns the first row only, or the default value when there is none.</summary>
+        protected T QueryOne<T>(string sql, Func<NpgsqlDataReader, T> read, params object[] parameters)
+        {
+            List<T> list = Query<T>(sql, read, parameters);
+            return list.Count > 0 ? list[0] : default(T);
+        }
+
+        protected static T Get<T>(NpgsqlDataReader reader, string column)
+        {
+            object value = reader[column];
+            if (value == DBNull.Value) return default(T);
+            Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            return (T)Convert.ChangeType(value, type);
+        }
+    }
+}
