@@ -7,9 +7,7 @@ namespace ShopModel
         public int IDcategory { get; set; }
         public int? ParentID { get; set; }
         public string Name { get; set; }
-        public string Description { get; set; }
         public bool IsActive { get; set; }
-        public int? ViewID { get; set; }
         public List<Category> Children { get; set; }
 
         public Category()

@@ -4,6 +4,5 @@ namespace ShopModel
     {
         public int? ViewID { get; set; }
         public string Name { get; set; }
-        public string Content { get; set; }
     }
 }

@@ -45,3 +45,82 @@ CREATE TABLE errors (
     source text,
     stack_trace text
 );
+
+-- Catalogue. Names and descriptions are texts (entity 'category', 'producer', 'view', 'property',
+-- 'dictionary_value', 'product').
+CREATE TABLE views (
+    view_id serial PRIMARY KEY
+);
+
+CREATE TABLE vat_rates (
+    vat_rate_id serial PRIMARY KEY,
+    name varchar(50) NOT NULL,
+    value numeric(5,2) NOT NULL
+);
+
+CREATE TABLE producers (
+    producer_id serial PRIMARY KEY
+);
+
+-- The category tree: top-level categories have no parent.
+CREATE TABLE categories (
+    category_id serial PRIMARY KEY,
+    parent_id integer REFERENCES categories ON DELETE CASCADE,
+    is_active boolean NOT NULL DEFAULT true
+);
+
+-- The category of a price comparer (Ceneo, Nokaut, Radar) that a shop category is shown in.
+CREATE TABLE comparer_categories (
+    comparer_name varchar(50) NOT NULL,
+    category_id integer NOT NULL REFERENCES categories ON DELETE CASCADE,
+    comparer_category varchar(400) NOT NULL,
+    PRIMARY KEY (comparer_name, category_id)
+);
+
+-- Product properties; a dictionary property has its own dictionary of values.
+CREATE TABLE properties (
+    property_id serial PRIMARY KEY,
+    type integer NOT NULL,
+    unit varchar(50)
+);
+
+CREATE TABLE dictionary_values (
+    value_id serial PRIMARY KEY,
+    property_id integer NOT NULL REFERENCES properties ON DELETE CASCADE
+);
+
+CREATE TABLE category_properties (
+    category_id integer NOT NULL REFERENCES categories ON DELETE CASCADE,
+    property_id integer NOT NULL REFERENCES properties ON DELETE CASCADE,
+    PRIMARY KEY (category_id, property_id)
+);
+
+CREATE TABLE products (
+    product_id serial PRIMARY KEY,
+    category_id integer NOT NULL REFERENCES categories,
+    producer_id integer REFERENCES producers,
+    vat_rate_id integer REFERENCES vat_rates,
+    price_netto numeric(12,2) NOT NULL DEFAULT 0,
+    price_brutto numeric(12,2) NOT NULL DEFAULT 0,
+    visible boolean NOT NULL DEFAULT true,
+    is_active boolean NOT NULL DEFAULT true,
+    promoted boolean NOT NULL DEFAULT false
+);
+
+-- A product's value of a property: text or number in value, a dictionary value in value_id
+-- (several rows for a multi-dictionary property).
+CREATE TABLE product_property_values (
+    product_id integer NOT NULL REFERENCES products ON DELETE CASCADE,
+    property_id integer NOT NULL REFERENCES properties ON DELETE CASCADE,
+    value text,
+    value_id integer REFERENCES dictionary_values
+);
+
+-- A category and all categories below it.
+CREATE FUNCTION category_subtree(p_category integer) RETURNS TABLE (category_id integer) AS $$
+    WITH RECURSIVE tree AS (
+        SELECT c.category_id FROM categories c WHERE c.category_id = p_category
+        UNION ALL
+        SELECT c.category_id FROM categories c JOIN tree t ON c.parent_id = t.category_id
+    ) SELECT category_id FROM tree
+$$ LANGUAGE sql STABLE;

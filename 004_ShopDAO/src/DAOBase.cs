@@ -68,6 +68,23 @@ namespace ShopDAO
             return list.Count > 0 ? list[0] : default(T);
         }
 
+        /// <summary>Stores the text of an entity's field in a language (the default one when LanguageID is null).</summary>
+        protected void SaveText(string entity, int id, string field, int? LanguageID, string value)
+        {
+            Execute("SELECT shop_set_text(@p0, @p1, @p2, @p3::int, @p4)", entity, id, field, LanguageID, value);
+        }
+
+        /// <summary>SQL of the text of an entity's field in the language of parameter @p0, or in the default language.</summary>
+        protected static string Text(string entity, string idColumn, string field)
+        {
+            return "shop_text('" + entity + "', " + idColumn + ", '" + field + "', @p0::int)";
+        }
+
+        protected static int ReadInt(NpgsqlDataReader reader)
+        {
+            return reader.GetInt32(0);
+        }
+
         protected static T Get<T>(NpgsqlDataReader reader, string column)
         {
             object value = reader[column];
