@@ -213,7 +213,7 @@ namespace ShopTests
             Assert.Equal("Foto/Aparaty", Assert.Single(old).ComparerCategory);
             products.SaveComparersCategoryList("Nokaut", new List<Comparer> { second }, old);
             Assert.Equal(second.CategoryID, Assert.Single(products.GetComparersCategoryList("Nokaut")).CategoryID);
-            Assert.Empty(products.GetComparersCategoryList("Ceneo"));
+            Assert.Empty(products.GetComparersCategoryList("Skapiec"));
         }
     }
 }

@@ -1005,7 +1005,7 @@ namespace ShopBLL
         /// <returns>nazwa zapisanego pliku</returns>
         public string SaveFile(string name, byte[] fileByte, string path)
         {
-            name = Path.GetFileName(name);
+            name = Path.GetFileName(name.Replace("\\", "/"));
             StringBuilder filePath = new StringBuilder(path + "\\" + name);
 
             int i = 0;
@@ -1025,7 +1025,7 @@ namespace ShopBLL
             fileStream.Write(fileByte, 0, fileByte.Length);
             fileStream.Close();
             fileStream.Dispose();
-            return Path.GetFileName(filePath.ToString()); ;
+            return Path.GetFileName(filePath.ToString().Replace("\\", "/")); ;
         }
 
         /// <summary>

@@ -15,6 +15,8 @@ namespace ShopModel
         public bool Visible { get; set; }
         public bool IsActive { get; set; }
         public bool Promoted { get; set; }
+        /// <summary>Category of a price comparer's feed that the product is shown in.</summary>
+        public string ComparerCategory { get; set; }
         public List<ProductPropertyDetail> PropertyList { get; set; }
         public List<PictureInfo> Pictures { get; set; }
         public List<DocumentInfo> Documents { get; set; }

@@ -124,3 +124,72 @@ CREATE FUNCTION category_subtree(p_category integer) RETURNS TABLE (category_id 
         SELECT c.category_id FROM categories c JOIN tree t ON c.parent_id = t.category_id
     ) SELECT category_id FROM tree
 $$ LANGUAGE sql STABLE;
+
+-- A product's price changes, recorded when a saved product's gross price changes.
+CREATE TABLE price_changes (
+    price_change_id serial PRIMARY KEY,
+    product_id integer NOT NULL REFERENCES products ON DELETE CASCADE,
+    old_price numeric(12,2) NOT NULL,
+    new_price numeric(12,2) NOT NULL,
+    change_date timestamp NOT NULL DEFAULT now()
+);
+
+-- Sets (a product with the products of its set) and bundles (a bundle product with its products).
+CREATE TABLE related_products (
+    product_id integer NOT NULL REFERENCES products ON DELETE CASCADE,
+    related_id integer NOT NULL REFERENCES products ON DELETE CASCADE,
+    PRIMARY KEY (product_id, related_id)
+);
+
+CREATE TABLE bundle_products (
+    bundle_id integer NOT NULL REFERENCES products ON DELETE CASCADE,
+    product_id integer NOT NULL REFERENCES products ON DELETE CASCADE,
+    PRIMARY KEY (bundle_id, product_id)
+);
+
+-- Files of a product; the files themselves lie in the directories that web.config names.
+CREATE TABLE pictures (
+    picture_id serial PRIMARY KEY,
+    product_id integer NOT NULL REFERENCES products ON DELETE CASCADE,
+    name varchar(400) NOT NULL,
+    miniature_name varchar(400),
+    is_main boolean NOT NULL DEFAULT false
+);
+
+CREATE TABLE documents (
+    document_id serial PRIMARY KEY,
+    product_id integer NOT NULL REFERENCES products ON DELETE CASCADE,
+    file_name varchar(400) NOT NULL,
+    description text
+);
+
+CREATE TABLE videos (
+    video_id serial PRIMARY KEY,
+    product_id integer NOT NULL REFERENCES products ON DELETE CASCADE,
+    file_name varchar(400) NOT NULL,
+    description text
+);
+
+CREATE TABLE comments (
+    comment_id serial PRIMARY KEY,
+    product_id integer NOT NULL REFERENCES products ON DELETE CASCADE,
+    author varchar(200),
+    content text,
+    rate integer NOT NULL DEFAULT 0,
+    date timestamp NOT NULL DEFAULT now(),
+    accepted boolean NOT NULL DEFAULT false,
+    hidden boolean NOT NULL DEFAULT false
+);
+
+-- Orders (realizations) and the products ordered in them.
+CREATE TABLE realizations (
+    realization_id serial PRIMARY KEY,
+    start_date timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE realization_products (
+    realization_id integer NOT NULL REFERENCES realizations ON DELETE CASCADE,
+    product_id integer NOT NULL REFERENCES products,
+    count integer NOT NULL,
+    price_brutto numeric(12,2) NOT NULL
+);

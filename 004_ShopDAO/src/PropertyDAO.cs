@@ -34,9 +34,18 @@ namespace ShopDAO
             return properties;
         }
 
+        /// <summary>The properties the product has, with its value (text or number) or its dictionary values.</summary>
         public List<ProductPropertyDetail> GetProductProperty(int ProductID, int? LanguageID)
         {
-            throw new NotImplementedException();
+            List<ProductPropertyDetail> properties = Query<ProductPropertyDetail>(PropertySelect + "WHERE property_id IN (SELECT property_id FROM product_property_values WHERE product_id = @p1) ORDER BY name",
+                ReadProperty, LanguageID, ProductID);
+            foreach (ProductPropertyDetail property in properties)
+            {
+                property.Value = (string)Scalar("SELECT value FROM product_property_values WHERE product_id = @p0 AND property_id = @p1 AND value IS NOT NULL", ProductID, property.PropertyID);
+                property.Values = Query<DictionaryValue>("SELECT value_id, " + Text("dictionary_value", "value_id", "value") + " AS value FROM product_property_values " +
+                    "WHERE product_id = @p1 AND property_id = @p2 AND value_id IS NOT NULL ORDER BY value_id", ReadValue, LanguageID, ProductID, property.PropertyID);
+            }
+            return properties;
         }
 
         /// <summary>The properties of the products in the category and its subcategories, each with the values those products have.</summary>
