@@ -11,6 +11,7 @@ namespace ShopModel
         public string Supplier { get; set; }
         public string Info { get; set; }
         public bool IsReturn { get; set; }
+        /// <summary>The products of the delivery: ProductId, Count and the unit Cost of each.</summary>
         public List<ProductBatch> Products { get; set; }
 
         public Delivery()

@@ -5,7 +5,6 @@ namespace ShopModel
     {
         public int SpecimenID { get; set; }
         public int ProductID { get; set; }
-        public string ProductName { get; set; }
         public int DeliveryID { get; set; }
         public decimal Cost { get; set; }
         public int? RealizationID { get; set; }

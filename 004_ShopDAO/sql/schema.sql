@@ -193,3 +193,29 @@ CREATE TABLE realization_products (
     count integer NOT NULL,
     price_brutto numeric(12,2) NOT NULL
 );
+
+-- Deliveries bring units (specimens) of products into stock; a return delivery gives units back to the supplier.
+CREATE TABLE deliveries (
+    delivery_id serial PRIMARY KEY,
+    date timestamp NOT NULL DEFAULT now(),
+    supplier varchar(400),
+    info text,
+    is_return boolean NOT NULL DEFAULT false
+);
+
+-- A unit is in stock while no order holds it and it was not returned.
+CREATE TABLE specimens (
+    specimen_id serial PRIMARY KEY,
+    product_id integer NOT NULL REFERENCES products ON DELETE CASCADE,
+    delivery_id integer NOT NULL REFERENCES deliveries,
+    cost numeric(12,2) NOT NULL,
+    realization_id integer REFERENCES realizations ON DELETE SET NULL,
+    return_id integer REFERENCES deliveries
+);
+
+CREATE TABLE baskets (
+    basket_id varchar(100) NOT NULL,
+    product_id integer NOT NULL REFERENCES products ON DELETE CASCADE,
+    count integer NOT NULL,
+    PRIMARY KEY (basket_id, product_id)
+);
