@@ -219,3 +219,98 @@ CREATE TABLE baskets (
     count integer NOT NULL,
     PRIMARY KEY (basket_id, product_id)
 );
+
+-- Countries, with the shipment zone each lies in (AbroadSend: None is Poland, UE, OutUE). Names are texts ('country').
+CREATE TABLE countries (
+    country_id serial PRIMARY KEY,
+    zone varchar(10) NOT NULL
+);
+INSERT INTO countries (country_id, zone) VALUES (1, 'None'), (2, 'UE'), (3, 'UE'), (4, 'UE'), (5, 'UE'), (6, 'UE'), (7, 'UE'), (8, 'UE'),
+    (9, 'UE'), (10, 'UE'), (11, 'UE'), (12, 'UE'), (13, 'UE'), (14, 'UE'), (15, 'UE'), (16, 'UE'), (17, 'UE'), (18, 'UE'), (19, 'UE'),
+    (20, 'UE'), (21, 'UE'), (22, 'UE'), (23, 'UE'), (24, 'UE'), (25, 'UE'), (26, 'UE'), (27, 'UE'), (28, 'OutUE'), (29, 'OutUE'),
+    (30, 'OutUE'), (31, 'OutUE'), (32, 'OutUE');
+SELECT setval('countries_country_id_seq', 32);
+INSERT INTO texts (entity, entity_id, field, language_id, value)
+SELECT 'country', n.id, 'name', 1, n.name FROM (VALUES (1, 'Polska'), (2, 'Austria'), (3, 'Belgia'), (4, 'Bułgaria'), (5, 'Chorwacja'),
+    (6, 'Cypr'), (7, 'Czechy'), (8, 'Dania'), (9, 'Estonia'), (10, 'Finlandia'), (11, 'Francja'), (12, 'Grecja'), (13, 'Hiszpania'),
+    (14, 'Holandia'), (15, 'Irlandia'), (16, 'Litwa'), (17, 'Luksemburg'), (18, 'Łotwa'), (19, 'Malta'), (20, 'Niemcy'), (21, 'Portugalia'),
+    (22, 'Rumunia'), (23, 'Słowacja'), (24, 'Słowenia'), (25, 'Szwecja'), (26, 'Węgry'), (27, 'Włochy'), (28, 'Wielka Brytania'),
+    (29, 'Norwegia'), (30, 'Szwajcaria'), (31, 'Ukraina'), (32, 'Stany Zjednoczone')) AS n (id, name);
+
+-- Users of the site and their roles (read by the sign-in stand-in); service roles are those of the shop's staff.
+CREATE TABLE users (
+    user_id uuid PRIMARY KEY,
+    user_name varchar(256) NOT NULL UNIQUE,
+    email varchar(256),
+    is_approved boolean NOT NULL DEFAULT true,
+    is_locked_out boolean NOT NULL DEFAULT false,
+    creation_date timestamp NOT NULL DEFAULT now(),
+    last_activity_date timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE roles (
+    role_name varchar(256) PRIMARY KEY,
+    description varchar(400),
+    is_service boolean NOT NULL DEFAULT false
+);
+
+CREATE TABLE users_in_roles (
+    user_id uuid NOT NULL REFERENCES users ON DELETE CASCADE,
+    role_name varchar(256) NOT NULL REFERENCES roles ON DELETE CASCADE,
+    PRIMARY KEY (user_id, role_name)
+);
+
+-- The customer data of a user's profile.
+CREATE TABLE customers (
+    customer_id serial PRIMARY KEY,
+    user_id uuid NOT NULL UNIQUE REFERENCES users ON DELETE CASCADE,
+    first_name varchar(200), surname varchar(200), street varchar(400), city varchar(200), zip_code varchar(20),
+    country_id integer, email varchar(256), phone varchar(50), prefered_language_id integer,
+    is_company boolean NOT NULL DEFAULT false,
+    company_name varchar(400), company_nip varchar(50), company_street varchar(400), company_city varchar(200), company_zip_code varchar(20),
+    news_subscription boolean NOT NULL DEFAULT false
+);
+
+-- Payment types (type: Instalment, Delivery, Online, Transfer, Delayed, PayPal) and shipment types; names are texts
+-- ('payment', 'shipment'). A shipment is possible for a payment when the pair is in shipment_possibilities.
+CREATE TABLE payment_types (
+    payment_id serial PRIMARY KEY,
+    active boolean NOT NULL DEFAULT true,
+    type varchar(20) NOT NULL,
+    code varchar(100),
+    icon varchar(400)
+);
+
+CREATE TABLE shipment_types (
+    shipment_id serial PRIMARY KEY,
+    country_price numeric(12,2) NOT NULL DEFAULT 0,
+    eu_price numeric(12,2) NOT NULL DEFAULT 0,
+    world_price numeric(12,2) NOT NULL DEFAULT 0
+);
+
+CREATE TABLE shipment_possibilities (
+    payment_id integer NOT NULL REFERENCES payment_types ON DELETE CASCADE,
+    shipment_id integer NOT NULL REFERENCES shipment_types ON DELETE CASCADE,
+    PRIMARY KEY (payment_id, shipment_id)
+);
+
+-- Vouchers; vouchers made by one GenerateVouchers call share a generation.
+CREATE TABLE voucher_types (
+    type_id integer PRIMARY KEY,
+    name varchar(100) NOT NULL
+);
+INSERT INTO voucher_types VALUES (1, 'Darmowa wysyłka'), (2, 'Bon procentowy'), (3, 'Bon kwotowy');
+
+CREATE TABLE vouchers (
+    voucher_id serial PRIMARY KEY,
+    code varchar(36) NOT NULL UNIQUE,
+    type integer NOT NULL REFERENCES voucher_types,
+    date timestamp NOT NULL DEFAULT now(),
+    value numeric(12,2),
+    accept_value numeric(12,2) NOT NULL DEFAULT 0,
+    customer_id integer REFERENCES customers ON DELETE SET NULL,
+    used boolean NOT NULL DEFAULT false,
+    generated_realization_id integer REFERENCES realizations ON DELETE SET NULL,
+    used_realization_id integer REFERENCES realizations ON DELETE SET NULL,
+    generation integer
+);

@@ -1,11 +1,48 @@
 using System;
 using System.Collections.Generic;
+using Npgsql;
 using ShopModel;
 
 namespace ShopDAO
 {
     public class CustomerDAO : DAOBase
     {
+        private const string CustomerColumns = "first_name, surname, street, city, zip_code, country_id, email, phone, prefered_language_id, is_company, " +
+            "company_name, company_nip, company_street, company_city, company_zip_code, news_subscription";
+
+        /// <summary>Reads the customer columns; country is the name of the customer's country.</summary>
+        internal static Customer ReadCustomer(NpgsqlDataReader reader)
+        {
+            Customer customer = new Customer();
+            customer.FirstName = Get<string>(reader, "first_name");
+            customer.Surname = Get<string>(reader, "surname");
+            customer.Street = Get<string>(reader, "street");
+            customer.City = Get<string>(reader, "city");
+            customer.ZipCode = Get<string>(reader, "zip_code");
+            customer.CountryID = Get<int>(reader, "country_id");
+            customer.Country = Get<string>(reader, "country");
+            customer.Email = Get<string>(reader, "email");
+            customer.Phone = Get<string>(reader, "phone");
+            customer.PreferedLanguageID = Get<int?>(reader, "prefered_language_id");
+            customer.IsCompany = Get<bool>(reader, "is_company");
+            customer.CompanyName = Get<string>(reader, "company_name");
+            customer.CompanyNIP = Get<string>(reader, "company_nip");
+            customer.CompanyStreet = Get<string>(reader, "company_street");
+            customer.CompanyCity = Get<string>(reader, "company_city");
+            customer.CompanyZipCode = Get<string>(reader, "company_zip_code");
+            customer.NewsSubscription = Get<bool>(reader, "news_subscription");
+            return customer;
+        }
+
+        private static object[] Values(Customer customer)
+        {
+            return new object[] { customer.FirstName, customer.Surname, customer.Street, customer.City, customer.ZipCode, customer.CountryID, customer.Email,
+                customer.Phone, customer.PreferedLanguageID, customer.IsCompany, customer.CompanyName, customer.CompanyNIP, customer.CompanyStreet,
+                customer.CompanyCity, customer.CompanyZipCode, customer.NewsSubscription };
+        }
+
+        private static readonly string CustomerSelect = "SELECT c.*, " + Text("country", "c.country_id", "name") + " AS country FROM customers c ";
+
         public Customer GetRealizationCustomer(int RealizationID)
         {
             throw new NotImplementedException();
@@ -16,34 +53,89 @@ namespace ShopDAO
             throw new NotImplementedException();
         }
 
+        /// <summary>Adds the customer data to the profile of the user profileId.</summary>
         public bool AddCustomerToProfile(System.Guid profileId, Customer customer)
         {
-            throw new NotImplementedException();
+            List<object> values = new List<object>(Values(customer));
+            values.Add(profileId);
+            customer.IDCustomer = (int)Scalar("INSERT INTO customers (" + CustomerColumns + ", user_id) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, " +
+                "@p10, @p11, @p12, @p13, @p14, @p15, @p16) RETURNING customer_id", values.ToArray());
+            return true;
         }
 
         public Customer GetCustomerByUserId(System.Guid userId, int? languageID)
         {
-            throw new NotImplementedException();
+            return QueryOne<Customer>(CustomerSelect + "WHERE user_id = @p1", delegate(NpgsqlDataReader reader)
+            {
+                Customer customer = ReadCustomer(reader);
+                customer.IDCustomer = Get<int>(reader, "customer_id");
+                return customer;
+            }, languageID, userId);
         }
 
         public bool UpdateCustomer(Customer customer)
         {
-            throw new NotImplementedException();
+            List<object> values = new List<object>(Values(customer));
+            values.Add(customer.IDCustomer);
+            return Execute("UPDATE customers SET (" + CustomerColumns + ") = (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15) " +
+                "WHERE customer_id = @p16", values.ToArray()) > 0;
         }
 
+        /// <summary>
+        /// The shop's staff (users in a service role) or its customers, whose last name, email and address (street, zip code
+        /// or city) contain the given texts, approved and locked as asked.
+        /// </summary>
         public List<ShopUser> GetUsers(bool shopService, string lastName, string email, string address, bool accountApproved, bool accountLocked, int? languageID)
         {
-            throw new NotImplementedException();
+            List<ShopUser> users = Query<ShopUser>("SELECT u.user_id, u.user_name, u.email AS user_email, u.is_approved, u.is_locked_out, c.*, " + Text("country", "c.country_id", "name") + " AS country " +
+                "FROM users u LEFT JOIN customers c ON c.user_id = u.user_id " +
+                "WHERE @p1 = EXISTS (SELECT 1 FROM users_in_roles ur JOIN roles r ON r.role_name = ur.role_name WHERE ur.user_id = u.user_id AND r.is_service) " +
+                "AND COALESCE(c.surname, '') ILIKE '%' || @p2 || '%' AND COALESCE(u.email, '') ILIKE '%' || @p3 || '%' " +
+                "AND COALESCE(c.street, '') || ' ' || COALESCE(c.zip_code, '') || ' ' || COALESCE(c.city, '') ILIKE '%' || @p4 || '%' " +
+                "AND u.is_approved = @p5 AND u.is_locked_out = @p6 ORDER BY u.user_name", delegate(NpgsqlDataReader reader)
+                {
+                    ShopUser user = new ShopUser();
+                    user.ProviderUserKey = Get<Guid>(reader, "user_id");
+                    user.UserName = Get<string>(reader, "user_name");
+                    user.Email = Get<string>(reader, "user_email");
+                    user.IsApproved = Get<bool>(reader, "is_approved");
+                    user.IsLockedOut = Get<bool>(reader, "is_locked_out");
+                    if (!(reader["customer_id"] is DBNull))
+                    {
+                        user.Customer = ReadCustomer(reader);
+                        user.Customer.IDCustomer = Get<int>(reader, "customer_id");
+                    }
+                    return user;
+                }, languageID, shopService, lastName ?? "", email ?? "", address ?? "", accountApproved, accountLocked);
+            foreach (ShopUser user in users)
+                user.Roles = Query<string>("SELECT role_name FROM users_in_roles WHERE user_id = @p0 ORDER BY role_name", ReadString, user.ProviderUserKey).ToArray();
+            return users;
         }
 
+        private static string ReadString(NpgsqlDataReader reader)
+        {
+            return reader.GetString(0);
+        }
+
+        /// <summary>The roles: name and description.</summary>
         public Dictionary<string, string> GetAllRoles()
         {
-            throw new NotImplementedException();
+            return Roles("WHERE true");
         }
 
+        /// <summary>The roles of the shop's staff: name and description.</summary>
         public Dictionary<string, string> GetAllServiceRoles()
         {
-            throw new NotImplementedException();
+            return Roles("WHERE is_service");
+        }
+
+        private Dictionary<string, string> Roles(string condition)
+        {
+            Dictionary<string, string> roles = new Dictionary<string, string>();
+            foreach (string[] role in Query<string[]>("SELECT role_name, COALESCE(description, role_name) FROM roles " + condition + " ORDER BY role_name",
+                delegate(NpgsqlDataReader reader) { return new string[] { reader.GetString(0), reader.GetString(1) }; }))
+                roles.Add(role[0], role[1]);
+            return roles;
         }
     }
 }

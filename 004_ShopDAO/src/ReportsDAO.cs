@@ -10,6 +10,17 @@ namespace ShopDAO
     {
         private const string LanguageSelect = "SELECT language_id, name, culture, is_default, is_active FROM languages ";
 
+        private static readonly string CountrySelect = "SELECT country_id, zone, " + Text("country", "country_id", "name") + " AS name FROM countries ";
+
+        private static CountryInfo ReadCountry(NpgsqlDataReader reader)
+        {
+            CountryInfo country = new CountryInfo();
+            country.CountryID = Get<int>(reader, "country_id");
+            country.Name = Get<string>(reader, "name");
+            country.IsUE = Get<string>(reader, "zone") == "UE";
+            return country;
+        }
+
         private static Language ReadLanguage(NpgsqlDataReader reader)
         {
             Language language = new Language();
@@ -154,17 +165,17 @@ namespace ShopDAO
 
         public List<CountryInfo> GetCountries(int? languageID)
         {
-            throw new NotImplementedException();
+            return Query<CountryInfo>(CountrySelect + "ORDER BY name", ReadCountry, languageID);
         }
 
         public CountryInfo GetCountryNameById(int id, int? languageID)
         {
-            throw new NotImplementedException();
+            return QueryOne<CountryInfo>(CountrySelect + "WHERE country_id = @p1", ReadCountry, languageID, id);
         }
 
         public List<int> GetUECountryIDs()
         {
-            throw new NotImplementedException();
+            return Query<int>("SELECT country_id FROM countries WHERE zone = 'UE' ORDER BY country_id", ReadInt);
         }
 
         public List<Customer> GetUsersOnline(ref int pageNumber, int pageSize, out int Count)
