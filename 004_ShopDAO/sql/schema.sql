@@ -181,18 +181,91 @@ CREATE TABLE comments (
     hidden boolean NOT NULL DEFAULT false
 );
 
--- Orders (realizations) and the products ordered in them.
-CREATE TABLE realizations (
-    realization_id serial PRIMARY KEY,
-    start_date timestamp NOT NULL DEFAULT now()
+-- Subscribers of the newsletter, each with the language they prefer.
+CREATE TABLE newsletter_subscribers (
+    email varchar(256) PRIMARY KEY,
+    language_id integer REFERENCES languages ON DELETE SET NULL
 );
 
+-- Order statuses (RealizationStatus) and the shop's settings (name and value; InvoiceNumber is the last invoice's number).
+CREATE TABLE realization_statuses (
+    status_id integer PRIMARY KEY,
+    name varchar(100) NOT NULL
+);
+INSERT INTO realization_statuses VALUES (1, 'Do akceptacji'), (2, 'Nieopłacone'), (3, 'Do wysłania'), (4, 'Zakończone'),
+    (5, 'Płatność anulowana'), (6, 'Anulowane'), (7, 'Zwrócone');
+
+CREATE TABLE settings (
+    name varchar(100) PRIMARY KEY,
+    value text
+);
+INSERT INTO settings VALUES ('InvoiceNumber', '0');
+
+-- Orders (realizations): the customer's data as ordered, payment, shipment and the order's state.
+CREATE TABLE realizations (
+    realization_id serial PRIMARY KEY,
+    start_date timestamp NOT NULL DEFAULT now(),
+    end_date timestamp,
+    status_id integer NOT NULL DEFAULT 1 REFERENCES realization_statuses,
+    first_name varchar(200), surname varchar(200), street varchar(400), city varchar(200), zip_code varchar(20),
+    country_id integer, email varchar(256), phone varchar(50), prefered_language_id integer,
+    is_company boolean NOT NULL DEFAULT false,
+    company_name varchar(400), company_nip varchar(50), company_street varchar(400), company_city varchar(200), company_zip_code varchar(20),
+    news_subscription boolean NOT NULL DEFAULT false,
+    payment_id integer,
+    shipment_id integer,
+    shipment_cost numeric(12,2) NOT NULL DEFAULT 0,
+    shipment_real_cost numeric(12,2) NOT NULL DEFAULT 0,
+    total_amount numeric(12,2) NOT NULL DEFAULT 0,
+    info text,
+    url_referer text,
+    user_id uuid,
+    create_new_account boolean NOT NULL DEFAULT false,
+    other_address boolean NOT NULL DEFAULT false,
+    voucher_id integer,
+    transfer_id varchar(100),
+    paid boolean NOT NULL DEFAULT false,
+    invoice_number varchar(50),
+    invoice_date timestamp,
+    payment_notification_sent boolean NOT NULL DEFAULT false,
+    delayed_payment_date timestamp
+);
+
+-- The order's delivery address.
+CREATE TABLE realization_addresses (
+    address_id serial PRIMARY KEY,
+    realization_id integer NOT NULL UNIQUE REFERENCES realizations ON DELETE CASCADE,
+    first_name varchar(200), last_name varchar(200), street varchar(400), zip_code varchar(20), city varchar(200),
+    country_id integer, phone varchar(50)
+);
+
+-- Ordered products: units of a product in an order, by OrderedProductStatus (1 Missing, 2 OK, 3 Canceled, 4 Returned).
 CREATE TABLE realization_products (
     realization_id integer NOT NULL REFERENCES realizations ON DELETE CASCADE,
     product_id integer NOT NULL REFERENCES products,
+    status_id integer NOT NULL DEFAULT 2,
     count integer NOT NULL,
-    price_brutto numeric(12,2) NOT NULL
+    price_brutto numeric(12,2) NOT NULL,
+    price_netto numeric(12,2) NOT NULL DEFAULT 0,
+    PRIMARY KEY (realization_id, product_id, status_id)
 );
+
+-- Each status an order gets.
+CREATE TABLE realization_log (
+    realization_id integer NOT NULL REFERENCES realizations ON DELETE CASCADE,
+    status_id integer NOT NULL,
+    date timestamp NOT NULL DEFAULT clock_timestamp()
+);
+
+CREATE FUNCTION log_realization_status() RETURNS trigger AS $$
+BEGIN
+    IF TG_OP = 'INSERT' OR NEW.status_id <> OLD.status_id THEN
+        INSERT INTO realization_log (realization_id, status_id) VALUES (NEW.realization_id, NEW.status_id);
+    END IF;
+    RETURN NEW;
+END $$ LANGUAGE plpgsql;
+CREATE TRIGGER realization_status_logged AFTER INSERT OR UPDATE OF status_id ON realizations
+    FOR EACH ROW EXECUTE FUNCTION log_realization_status();
 
 -- Deliveries bring units (specimens) of products into stock; a return delivery gives units back to the supplier.
 CREATE TABLE deliveries (
@@ -219,6 +292,51 @@ CREATE TABLE baskets (
     count integer NOT NULL,
     PRIMARY KEY (basket_id, product_id)
 );
+
+-- Moves count units of a product in an order from one status to another (a null status: none, a new line).
+CREATE FUNCTION move_ordered(p_realization integer, p_product integer, p_from integer, p_to integer, p_count integer,
+                             p_brutto numeric, p_netto numeric) RETURNS void AS $$
+BEGIN
+    IF p_count <= 0 THEN RETURN; END IF;
+    IF p_from IS NOT NULL THEN
+        SELECT price_brutto, price_netto INTO p_brutto, p_netto FROM realization_products
+        WHERE realization_id = p_realization AND product_id = p_product AND status_id = p_from;
+        UPDATE realization_products SET count = count - p_count
+        WHERE realization_id = p_realization AND product_id = p_product AND status_id = p_from;
+        DELETE FROM realization_products WHERE realization_id = p_realization AND product_id = p_product AND count <= 0;
+    END IF;
+    IF p_to IS NOT NULL THEN
+        INSERT INTO realization_products (realization_id, product_id, status_id, count, price_brutto, price_netto)
+        VALUES (p_realization, p_product, p_to, p_count, p_brutto, p_netto)
+        ON CONFLICT (realization_id, product_id, status_id) DO UPDATE SET count = realization_products.count + p_count;
+    END IF;
+END $$ LANGUAGE plpgsql;
+
+-- Gives an order up to count units of the product that are in stock; returns how many it got.
+CREATE FUNCTION give_units(p_realization integer, p_product integer, p_count integer) RETURNS integer AS $$
+    WITH given AS (
+        UPDATE specimens SET realization_id = p_realization WHERE specimen_id IN (
+            SELECT specimen_id FROM specimens WHERE product_id = p_product AND realization_id IS NULL AND return_id IS NULL
+            ORDER BY specimen_id LIMIT GREATEST(p_count, 0))
+        RETURNING 1)
+    SELECT count(*)::integer FROM given
+$$ LANGUAGE sql;
+
+-- Takes back count units of the product from an order into stock.
+CREATE FUNCTION take_back_units(p_realization integer, p_product integer, p_count integer) RETURNS void AS $$
+    UPDATE specimens SET realization_id = NULL WHERE specimen_id IN (
+        SELECT specimen_id FROM specimens WHERE realization_id = p_realization AND product_id = p_product
+        ORDER BY specimen_id DESC LIMIT GREATEST(p_count, 0))
+$$ LANGUAGE sql;
+
+-- Adds count units of the product to an order at the given prices: the units in stock are given to it, the rest are missing.
+CREATE FUNCTION order_product(p_realization integer, p_product integer, p_count integer, p_brutto numeric, p_netto numeric) RETURNS void AS $$
+DECLARE
+    v_given integer := give_units(p_realization, p_product, p_count);
+BEGIN
+    PERFORM move_ordered(p_realization, p_product, NULL, 2, v_given, p_brutto, p_netto);
+    PERFORM move_ordered(p_realization, p_product, NULL, 1, p_count - v_given, p_brutto, p_netto);
+END $$ LANGUAGE plpgsql;
 
 -- Countries, with the shipment zone each lies in (AbroadSend: None is Poland, UE, OutUE). Names are texts ('country').
 CREATE TABLE countries (

@@ -43,14 +43,45 @@ namespace ShopDAO
 
         private static readonly string CustomerSelect = "SELECT c.*, " + Text("country", "c.country_id", "name") + " AS country FROM customers c ";
 
+        /// <summary>The customer of the order as ordered, with the order's delivery address.</summary>
         public Customer GetRealizationCustomer(int RealizationID)
         {
-            throw new NotImplementedException();
+            List<Customer> customers = GetCustomersByRealizartionIDs(RealizationID.ToString(), null);
+            return customers.Count > 0 ? customers[0] : null;
         }
 
+        /// <summary>The customers of the orders of the comma-separated ID list (what is not a number is left out).</summary>
         public List<Customer> GetCustomersByRealizartionIDs(string RealizationIDs, int? languageID)
         {
-            throw new NotImplementedException();
+            List<int> ids = new List<int>();
+            int id;
+            foreach (string item in RealizationIDs.Split(','))
+                if (int.TryParse(item, out id)) ids.Add(id);
+            return Query<Customer>("SELECT r.*, " + Country("r.country_id") + " AS country, a.address_id, a.first_name AS a_first_name, a.last_name, a.street AS a_street, " +
+                "a.zip_code AS a_zip_code, a.city AS a_city, a.country_id AS a_country_id, " + Country("a.country_id") + " AS a_country, a.phone AS a_phone " +
+                "FROM realizations r JOIN realization_addresses a ON a.realization_id = r.realization_id WHERE r.realization_id = ANY(@p1) ORDER BY r.realization_id",
+                delegate(NpgsqlDataReader reader)
+                {
+                    Customer customer = ReadCustomer(reader);
+                    customer.RealizationID = Get<int>(reader, "realization_id");
+                    customer.RealizationAddress = new RealizationAddress();
+                    customer.RealizationAddress.IDRealizationAddress = Get<int>(reader, "address_id");
+                    customer.RealizationAddress.FirstName = Get<string>(reader, "a_first_name");
+                    customer.RealizationAddress.LastName = Get<string>(reader, "last_name");
+                    customer.RealizationAddress.Street = Get<string>(reader, "a_street");
+                    customer.RealizationAddress.ZipCode = Get<string>(reader, "a_zip_code");
+                    customer.RealizationAddress.City = Get<string>(reader, "a_city");
+                    customer.RealizationAddress.CountryID = Get<int>(reader, "a_country_id");
+                    customer.RealizationAddress.Country = Get<string>(reader, "a_country");
+                    customer.RealizationAddress.Phone = Get<string>(reader, "a_phone");
+                    return customer;
+                }, languageID, ids.ToArray());
+        }
+
+        /// <summary>SQL of the name of a country; -1 is Poland, as OrderManager.NewOrder sets it.</summary>
+        private static string Country(string column)
+        {
+            return Text("country", "CASE WHEN " + column + " = -1 THEN 1 ELSE " + column + " END", "name");
         }
 
         /// <summary>Adds the customer data to the profile of the user profileId.</summary>

@@ -80,6 +80,15 @@ namespace ShopDAO
             return "shop_text('" + entity + "', " + idColumn + ", '" + field + "', @p0::int)";
         }
 
+        /// <summary>The LIMIT clause of one page of count rows; pageNumber is kept within the pages there are. -1 and -1: all rows.</summary>
+        protected static string PageClause(ref int pageNumber, int pageSize, int count)
+        {
+            if (pageNumber == -1 && pageSize == -1) return "";
+            int pages = Math.Max(1, (count + pageSize - 1) / pageSize);
+            pageNumber = Math.Min(Math.Max(pageNumber, 1), pages);
+            return " LIMIT " + pageSize + " OFFSET " + (pageNumber - 1) * pageSize;
+        }
+
         protected static int ReadInt(NpgsqlDataReader reader)
         {
             return reader.GetInt32(0);

@@ -28,9 +28,11 @@ namespace ShopDAO
             return product;
         }
 
+        /// <summary>The IDs of the products ordered most (units of orders that were not cancelled or returned).</summary>
         public List<int> GetBestsellersIDs(int amount)
         {
-            throw new NotImplementedException();
+            return Query<int>("SELECT p.product_id FROM realization_products p JOIN realizations r ON r.realization_id = p.realization_id " +
+                "WHERE p.status_id IN (1, 2) AND r.status_id NOT IN (5, 6, 7) GROUP BY p.product_id ORDER BY sum(p.count) DESC, p.product_id LIMIT @p0", ReadInt, amount);
         }
 
         public Products GetProduct(int ProductID, int? LanguageID)
@@ -177,13 +179,7 @@ namespace ShopDAO
                 case SortMethod.NameDescending: order = " ORDER BY name DESC"; break;
                 default: order = " ORDER BY name"; break;
             }
-            if (pageNumber != -1 || pageSize != -1)
-            {
-                int pages = Math.Max(1, (productCount + pageSize - 1) / pageSize);
-                pageNumber = Math.Min(Math.Max(pageNumber, 1), pages);
-                order += " LIMIT " + pageSize + " OFFSET " + (pageNumber - 1) * pageSize;
-            }
-            return Query<Products>(ProductSelect + where + order, ReadProduct, parameters.ToArray());
+            return Query<Products>(ProductSelect + where + order + PageClause(ref pageNumber, pageSize, productCount), ReadProduct, parameters.ToArray());
         }
 
         private static int Add(List<object> parameters, object value)

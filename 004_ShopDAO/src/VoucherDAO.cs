@@ -45,8 +45,11 @@ namespace ShopDAO
                 Execute("UPDATE vouchers SET type = @p1, value = @p2, accept_value = @p3, customer_id = @p4, used = @p5, generated_realization_id = @p6, " +
                     "used_realization_id = @p7 WHERE voucher_id = @p0", values);
             else
+            {
+                voucher.Code = (string)values[9];
                 voucher.IdVoucher = (int)Scalar("INSERT INTO vouchers (type, value, accept_value, customer_id, used, generated_realization_id, used_realization_id, generation, code) " +
                     "VALUES (@p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9) RETURNING voucher_id", values);
+            }
             return voucher.IdVoucher;
         }
 
@@ -77,9 +80,7 @@ namespace ShopDAO
         public List<Voucher> GetVouchers(ref int pageNumber, int pageSize, out int Count, bool used)
         {
             Count = Convert.ToInt32(Scalar("SELECT count(*) FROM vouchers WHERE used = @p0", used));
-            int pages = Math.Max(1, (Count + pageSize - 1) / pageSize);
-            pageNumber = Math.Min(Math.Max(pageNumber, 1), pages);
-            return Query<Voucher>(VoucherSelect + "WHERE v.used = @p0 ORDER BY v.voucher_id DESC LIMIT @p1 OFFSET @p2", ReadVoucher, used, pageSize, (pageNumber - 1) * pageSize);
+            return Query<Voucher>(VoucherSelect + "WHERE v.used = @p0 ORDER BY v.voucher_id DESC" + PageClause(ref pageNumber, pageSize, Count), ReadVoucher, used);
         }
 
         /// <summary>Makes count vouchers like the given one, each with a code of its own.</summary>
