@@ -87,7 +87,7 @@ namespace ShopTests
             Assert.Single(products.GetChildernTreeCategories(computers, false, null).Children);
         }
 
-        private static int AddInactiveLanguage(string culture)
+        internal static int AddInactiveLanguage(string culture)
         {
             Language language = new Language();
             language.Name = culture;

@@ -432,3 +432,42 @@ CREATE TABLE vouchers (
     used_realization_id integer REFERENCES realizations ON DELETE SET NULL,
     generation integer
 );
+
+-- The shop's settings that web.config does not hold, empty until saved (ReportsManager.SaveSettings).
+INSERT INTO settings (name, value) SELECT unnest(ARRAY['ShipmentVatRateValue', 'InvoiceNumberMask', 'AvailableCountRange', 'CompanyAccount',
+    'CompanyEmail', 'CompanyEmailDisplayName', 'CompanyMailHost', 'CompanyMailLogin', 'CompanyMailPassword', 'CompanyName', 'CompanyNIP',
+    'CompanyOnlineContact', 'CompanyOwner', 'CompanyPhoneNumber', 'CompanyStreet', 'CompanyTown', 'CompanyZipCode', 'InvoiceFooter',
+    'PaymentKey1', 'PaymentKey2', 'PaymentPosAuthKey', 'PaymentPosID', 'RegistrationConfirmationMail', 'ShipmentAgreement', 'DefaultCountry',
+    'ShowProductsToCompare', 'ShowBestsellers', 'ShowNews', 'ShowPartners', 'ShowAvailableCount', 'ShowCrossSell', 'Theme']), '';
+
+-- Site content: news (texts 'news': title, content), polls (texts 'poll': question, 'poll_answer': answer), partners' banners.
+CREATE TABLE news (
+    news_id serial PRIMARY KEY,
+    date timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE polls (
+    poll_id serial PRIMARY KEY,
+    category_id integer REFERENCES categories ON DELETE SET NULL,
+    is_active boolean NOT NULL DEFAULT true
+);
+
+CREATE TABLE poll_answers (
+    answer_id serial PRIMARY KEY,
+    poll_id integer NOT NULL REFERENCES polls ON DELETE CASCADE,
+    votes integer NOT NULL DEFAULT 0
+);
+
+CREATE TABLE partners (
+    partner_id serial PRIMARY KEY,
+    name varchar(400),
+    url varchar(400),
+    is_active boolean NOT NULL DEFAULT true
+);
+
+-- Password resets asked for by users: the code sent to the user.
+CREATE TABLE pass_resets (
+    user_id uuid PRIMARY KEY REFERENCES users ON DELETE CASCADE,
+    code varchar(100) NOT NULL,
+    date timestamp NOT NULL DEFAULT now()
+);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Reflection;
 using Npgsql;
 using ShopModel;
 
@@ -153,14 +154,27 @@ namespace ShopDAO
             return !language.IsDefault || SetLanguageAsDefault(language.LanguageID.Value);
         }
 
+        /// <summary>Sets each property of Settings that is not read from web.config to its saved value (numbers as NumberProvider writes them).</summary>
         public bool GetSettings(System.Globalization.NumberFormatInfo NumberProvider)
         {
-            throw new NotImplementedException();
+            foreach (string[] setting in Query<string[]>("SELECT name, value FROM settings WHERE value <> ''",
+                delegate(NpgsqlDataReader reader) { return new string[] { reader.GetString(0), reader.GetString(1) }; }))
+            {
+                PropertyInfo property = typeof(Settings).GetProperty(setting[0], BindingFlags.Public | BindingFlags.Static);
+                if (property != null && property.CanWrite)
+                    property.SetValue(null, Convert.ChangeType(setting[1], property.PropertyType, NumberProvider), null);
+            }
+            return true;
         }
 
+        /// <summary>Saves each property of Settings that is not read from web.config (numbers as NumberProvider writes them).</summary>
         public bool SaveSettings(System.Globalization.NumberFormatInfo NumberProvider)
         {
-            throw new NotImplementedException();
+            foreach (PropertyInfo property in typeof(Settings).GetProperties(BindingFlags.Public | BindingFlags.Static))
+                if (property.CanWrite)
+                    Execute("INSERT INTO settings (name, value) VALUES (@p0, @p1) ON CONFLICT (name) DO UPDATE SET value = EXCLUDED.value",
+                        property.Name, Convert.ToString(property.GetValue(null, null) ?? "", NumberProvider));
+            return true;
         }
 
         public List<CountryInfo> GetCountries(int? languageID)
@@ -178,14 +192,24 @@ namespace ShopDAO
             return Query<int>("SELECT country_id FROM countries WHERE zone = 'UE' ORDER BY country_id", ReadInt);
         }
 
+        /// <summary>One page of the users active in the last 15 minutes, as customers; Count is the number of all of them.</summary>
         public List<Customer> GetUsersOnline(ref int pageNumber, int pageSize, out int Count)
         {
-            throw new NotImplementedException();
+            const string online = "FROM users u LEFT JOIN customers c ON c.user_id = u.user_id WHERE u.last_activity_date > now() - interval '15 minutes' ";
+            Count = Convert.ToInt32(Scalar("SELECT count(*) " + online));
+            return Query<Customer>("SELECT c.*, COALESCE(c.email, u.email) AS user_email, " + Text("country", "c.country_id", "name") + " AS country " + online +
+                "ORDER BY u.last_activity_date DESC" + PageClause(ref pageNumber, pageSize, Count), delegate(NpgsqlDataReader reader)
+                {
+                    Customer customer = CustomerDAO.ReadCustomer(reader);
+                    customer.IDCustomer = Get<int>(reader, "customer_id");
+                    customer.Email = Get<string>(reader, "user_email");
+                    return customer;
+                }, (object)null);
         }
 
         public void UpdateLastActivityDate(string userName)
         {
-            throw new NotImplementedException();
+            Execute("UPDATE users SET last_activity_date = now() WHERE user_name = @p0", userName);
         }
     }
 }
