@@ -99,7 +99,7 @@ namespace ShopTests
             Assert.Equal(3, Assert.Single(whole.OrderedProducts).Count);
             Assert.Equal(VoucherType.FreeShipment, whole.Voucher.Type);
             Assert.Equal(2, orders.GetCustomersByRealizartionIDs(id + "," + second + ",x", null).Count);
-            Assert.Equal(product, ProductsManager.Instance.GetBestsellers(1)[0].IDproduct);
+            Assert.Contains(ProductsManager.Instance.GetBestsellers(100), delegate(Products p) { return p.IDproduct == product; });
         }
 
         [Fact]

@@ -471,3 +471,15 @@ CREATE TABLE pass_resets (
     code varchar(100) NOT NULL,
     date timestamp NOT NULL DEFAULT now()
 );
+
+-- Sales for the statistics: per order and product, the units sold, their amount from the order and their purchase
+-- cost; orders that were cancelled, returned or whose payment was cancelled are left out.
+CREATE FUNCTION sales(p_from timestamp, p_to timestamp) RETURNS TABLE (realization_id integer, payment_id integer, day timestamp,
+    product_id integer, category_id integer, producer_id integer, count bigint, amount numeric, cost numeric) AS $$
+    SELECT r.realization_id, r.payment_id, r.start_date, rp.product_id, p.category_id, p.producer_id, sum(rp.count), sum(rp.count * rp.price_brutto),
+        COALESCE((SELECT sum(s.cost) FROM specimens s WHERE s.realization_id = r.realization_id AND s.product_id = rp.product_id), 0)
+    FROM realizations r JOIN realization_products rp ON rp.realization_id = r.realization_id AND rp.status_id IN (1, 2)
+    JOIN products p ON p.product_id = rp.product_id
+    WHERE r.status_id NOT IN (5, 6, 7) AND r.start_date BETWEEN p_from AND p_to
+    GROUP BY r.realization_id, rp.product_id, p.category_id, p.producer_id
+$$ LANGUAGE sql STABLE;

@@ -22,6 +22,36 @@ namespace ShopDAO
             return country;
         }
 
+        private const string SummaryColumns = "count(DISTINCT s.realization_id) AS transactioncount, COALESCE(sum(s.amount), 0) AS totalamount, " +
+            "COALESCE(sum(s.amount - s.cost), 0) AS totalprofit, COALESCE(sum(s.count), 0) AS productcount";
+
+        private List<ProductStatistics> ProductSales(string filter, DateTime startDate, DateTime endDate, int? LanguageID, object filterValue, SortExpresion expresion, bool ascending)
+        {
+            return Statistics<ProductStatistics>("shop_text('product', s.product_id, 'name', @p0::int) AS name, sum(s.amount) AS price, sum(s.cost) AS cost, " +
+                "sum(s.amount - s.cost) AS profit, sum(s.count) AS count", "s.product_id", filter, startDate, endDate, LanguageID, filterValue, expresion, ascending);
+        }
+
+        /// <summary>
+        /// Statistics of the sales between the dates (the sales function), grouped and filtered as given (@p3 is filterValue) and
+        /// sorted by the column named as the SortExpresion, if the statistics have one. Each column fills the property of its name.
+        /// </summary>
+        private List<T> Statistics<T>(string columns, string groupBy, string filter, DateTime startDate, DateTime endDate, int? LanguageID, object filterValue, SortExpresion expresion, bool ascending) where T : new()
+        {
+            string sort = expresion.ToString().ToLower();
+            return Query<T>("SELECT " + columns + " FROM sales(@p1, @p2) s " + filter + (groupBy == "" ? "" : " GROUP BY " + groupBy + " ORDER BY " +
+                (columns.Contains(" AS " + sort + ",") || columns.EndsWith(" AS " + sort) ? sort : "1") + (ascending ? "" : " DESC") + ", 1"),
+                delegate(NpgsqlDataReader reader)
+                {
+                    T statistics = new T();
+                    for (int i = 0; i < reader.FieldCount; i++)
+                    {
+                        PropertyInfo property = typeof(T).GetProperty(reader.GetName(i), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                        if (!reader.IsDBNull(i)) property.SetValue(statistics, Convert.ChangeType(reader.GetValue(i), property.PropertyType), null);
+                    }
+                    return statistics;
+                }, LanguageID, startDate, endDate, filterValue);
+        }
+
         private static Language ReadLanguage(NpgsqlDataReader reader)
         {
             Language language = new Language();
@@ -50,7 +80,26 @@ namespace ShopDAO
 
         public DataSet GetDataSetRealizations(string realizationsIDs, string invoiceType)
         {
-            throw new NotImplementedException();
+            List<int> ids = new List<int>();
+            int id;
+            foreach (string item in realizationsIDs.Split(','))
+                if (int.TryParse(item, out id)) ids.Add(id);
+            DataSet dataSet = new DataSet("Invoices");
+            using (NpgsqlConnection connection = OpenConnection())
+            {
+                new NpgsqlDataAdapter(CreateCommand(connection, "SELECT r.realization_id, @p1 AS invoice_type, CASE WHEN @p1 ILIKE '%proforma%' THEN r.realization_id::text " +
+                    "ELSE r.invoice_number END AS number, COALESCE(r.invoice_date, now()) AS invoice_date, r.start_date, r.first_name, r.surname, r.street, r.zip_code, r.city, " +
+                    "r.company_name, r.company_nip, r.company_street, r.company_zip_code, r.company_city, shop_text('payment', r.payment_id, 'name', NULL) AS payment, r.shipment_cost, " +
+                    "(SELECT sum(count * price_netto) FROM realization_products WHERE realization_id = r.realization_id AND status_id IN (1, 2)) AS total_netto, " +
+                    "(SELECT sum(count * price_brutto) FROM realization_products WHERE realization_id = r.realization_id AND status_id IN (1, 2)) + r.shipment_cost AS total_brutto " +
+                    "FROM realizations r WHERE r.realization_id = ANY(@p0) ORDER BY r.realization_id", ids.ToArray(), invoiceType)).Fill(dataSet, "Realization");
+                new NpgsqlDataAdapter(CreateCommand(connection, "SELECT rp.realization_id, shop_text('product', rp.product_id, 'name', NULL) AS name, sum(rp.count) AS count, " +
+                    "rp.price_netto, rp.price_brutto, COALESCE(v.value, 0) AS vat, sum(rp.count) * rp.price_netto AS total_netto, sum(rp.count) * rp.price_brutto AS total_brutto " +
+                    "FROM realization_products rp JOIN products p ON p.product_id = rp.product_id LEFT JOIN vat_rates v ON v.vat_rate_id = p.vat_rate_id " +
+                    "WHERE rp.realization_id = ANY(@p0) AND rp.status_id IN (1, 2) GROUP BY rp.realization_id, rp.product_id, rp.price_netto, rp.price_brutto, v.value ORDER BY 1, 2",
+                    ids.ToArray())).Fill(dataSet, "Products");
+            }
+            return dataSet;
         }
 
         public Language GetLanguageByID(int? LanguageID)
@@ -66,62 +115,71 @@ namespace ShopDAO
 
         public List<TransactionStatistics> GetTransactionStatistics(DateTime startDate, DateTime endDate, int? LanguageID, SortExpresion expresion, bool ascending)
         {
-            throw new NotImplementedException();
+            return Statistics<TransactionStatistics>("shop_text('payment', s.payment_id, 'name', @p0::int) AS paymentname, count(DISTINCT s.realization_id) AS transactioncount, " +
+                "sum(s.amount) AS totalamount, sum(s.amount - s.cost) AS totalprofit", "s.payment_id", "", startDate, endDate, LanguageID, null, expresion, ascending);
         }
 
         public List<CategoryStatistics> GetCategoryStatistics(DateTime startDate, DateTime endDate, int? LanguageID, SortExpresion expresion, bool ascending)
         {
-            throw new NotImplementedException();
+            return Statistics<CategoryStatistics>("shop_text('category', s.category_id, 'name', @p0::int) AS categoryname, sum(s.amount) AS totalamount, " +
+                "sum(s.amount - s.cost) AS totalprofit, sum(s.count) AS productcount", "s.category_id", "", startDate, endDate, LanguageID, null, expresion, ascending);
         }
 
         public List<ProducerStatistics> GetProducerStatistics(DateTime startDate, DateTime endDate, int? LanguageID, SortExpresion expresion, bool ascending)
         {
-            throw new NotImplementedException();
+            return Statistics<ProducerStatistics>("shop_text('producer', s.producer_id, 'name', @p0::int) AS producername, sum(s.amount) AS producerprice, " +
+                "sum(s.amount - s.cost) AS producerprofit, sum(s.count) AS producercount", "s.producer_id", "", startDate, endDate, LanguageID, null, expresion, ascending);
         }
 
         public List<ProductStatistics> GetProductStatistics(DateTime startDate, DateTime endDate, int? LanguageID, SortExpresion expresion, bool ascending)
         {
-            throw new NotImplementedException();
+            return ProductSales("", startDate, endDate, LanguageID, null, expresion, ascending);
         }
 
         public List<ProductStatistics> GetProductStatisticsByPaymentType(DateTime startDate, DateTime endDate, int PaymentID, int? LanguageID, SortExpresion expresion, bool ascending)
         {
-            throw new NotImplementedException();
+            return ProductSales("WHERE s.payment_id = @p3", startDate, endDate, LanguageID, PaymentID, expresion, ascending);
         }
 
         public List<ProductStatistics> GetProductStatisticsByCategory(DateTime startDate, DateTime endDate, int CategoryID, int? LanguageID, SortExpresion expresion, bool ascending)
         {
-            throw new NotImplementedException();
+            return ProductSales("WHERE s.category_id IN (SELECT category_id FROM category_subtree(@p3))", startDate, endDate, LanguageID, CategoryID, expresion, ascending);
         }
 
         public List<ProductStatistics> GetProductStatisticsByProducer(DateTime startDate, DateTime endDate, int ProducerID, int? LanguageID, SortExpresion expresion, bool ascending)
         {
-            throw new NotImplementedException();
+            return ProductSales("WHERE s.producer_id = @p3", startDate, endDate, LanguageID, ProducerID, expresion, ascending);
         }
 
         public SummaryStatistics GetSummaryStatistics()
         {
-            throw new NotImplementedException();
+            return Statistics<SummaryStatistics>(SummaryColumns, "", "", DateTime.MinValue, DateTime.MaxValue, null, null, SortExpresion.Count, true)[0];
         }
 
         public List<int> GetProductSellDays(int month, int year)
         {
-            throw new NotImplementedException();
+            DateTime start = new DateTime(year, month, 1);
+            return Query<int>("SELECT DISTINCT extract(day FROM day)::integer FROM sales(@p0, @p1) ORDER BY 1", ReadInt, start, start.AddMonths(1).AddTicks(-10));
         }
 
         public List<List<ProductStatistics>> GetDaySellStatistics(int month, int year, int? LanguageID)
         {
-            throw new NotImplementedException();
+            List<List<ProductStatistics>> days = new List<List<ProductStatistics>>();
+            foreach (int day in GetProductSellDays(month, year))
+                days.Add(GetProductSmallStatistics(new DateTime(year, month, day), false, LanguageID));
+            return days;
         }
 
         public DayStatistics GetDaySummaryStatistics(DateTime date, bool allMonth)
         {
-            throw new NotImplementedException();
+            DateTime start = allMonth ? new DateTime(date.Year, date.Month, 1) : date.Date;
+            return Statistics<DayStatistics>(SummaryColumns, "", "", start, (allMonth ? start.AddMonths(1) : start.AddDays(1)).AddTicks(-10), null, null, SortExpresion.Count, true)[0];
         }
 
         public List<ProductStatistics> GetProductSmallStatistics(DateTime day, bool allMonth, int? LanguageID)
         {
-            throw new NotImplementedException();
+            DateTime start = allMonth ? new DateTime(day.Year, day.Month, 1) : day.Date;
+            return ProductSales("", start, (allMonth ? start.AddMonths(1) : start.AddDays(1)).AddTicks(-10), LanguageID, null, SortExpresion.Count, false);
         }
 
         public List<Language> GetAvailableLanguages(bool activeOnly)
@@ -157,11 +215,11 @@ namespace ShopDAO
         /// <summary>Sets each property of Settings that is not read from web.config to its saved value (numbers as NumberProvider writes them).</summary>
         public bool GetSettings(System.Globalization.NumberFormatInfo NumberProvider)
         {
-            foreach (string[] setting in Query<string[]>("SELECT name, value FROM settings WHERE value <> ''",
+            foreach (string[] setting in Query<string[]>("SELECT name, value FROM settings",
                 delegate(NpgsqlDataReader reader) { return new string[] { reader.GetString(0), reader.GetString(1) }; }))
             {
                 PropertyInfo property = typeof(Settings).GetProperty(setting[0], BindingFlags.Public | BindingFlags.Static);
-                if (property != null && property.CanWrite)
+                if (property != null && property.CanWrite && (setting[1] != "" || property.PropertyType == typeof(string)))
                     property.SetValue(null, Convert.ChangeType(setting[1], property.PropertyType, NumberProvider), null);
             }
             return true;
