@@ -19,7 +19,10 @@ namespace ShopTests
             return null;
         }
 
-        /// <summary>Runs the action as a page request with the given session and query string; returns what reached the response.</summary>
+        /// <summary>
+        /// Runs the action as a page request with the given session and query string, in the culture web.config names;
+        /// returns what reached the response.
+        /// </summary>
         public string Run(Action action, string sessionId, string query)
         {
             StringWriter writer = new StringWriter();
@@ -28,6 +31,7 @@ namespace ShopTests
                 new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
                 HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             HttpContext.Current = context;
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("pl-PL");
             try
             {
                 action();

@@ -483,3 +483,17 @@ CREATE FUNCTION sales(p_from timestamp, p_to timestamp) RETURNS TABLE (realizati
     WHERE r.status_id NOT IN (5, 6, 7) AND r.start_date BETWEEN p_from AND p_to
     GROUP BY r.realization_id, rp.product_id, p.category_id, p.producer_id
 $$ LANGUAGE sql STABLE;
+
+-- Newsletters (texts 'newsletter': title, content) and the mailing list of each: the subscribers when it was saved,
+-- each taken off the list once the newsletter is sent to them.
+CREATE TABLE newsletters (
+    newsletter_id serial PRIMARY KEY,
+    date timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE newsletter_emails (
+    newsletter_id integer NOT NULL REFERENCES newsletters ON DELETE CASCADE,
+    email varchar(256) NOT NULL,
+    language_id integer,
+    PRIMARY KEY (newsletter_id, email)
+);

@@ -63,19 +63,30 @@ namespace ShopDAO
             return language;
         }
 
+        /// <summary>The date of the last report of the type (DailyReport: its day, MonthlyReport: its month's first day); at first yesterday or last month.</summary>
         public DateTime GetLastReportDate(string ReportType)
         {
-            throw new NotImplementedException();
+            object date = Scalar("SELECT value FROM settings WHERE name = @p0 AND value <> ''", ReportType);
+            if (date != null) return DateTime.Parse((string)date, System.Globalization.CultureInfo.InvariantCulture);
+            return ReportType == "MonthlyReport" ? DateTime.Today.AddDays(1 - DateTime.Today.Day).AddMonths(-1) : DateTime.Today.AddDays(-1);
         }
 
+        /// <summary>The HTML body of a sales report: orders, units, amount and profit between the dates, and each product sold.</summary>
         public string GenerateSellReport(DateTime StartDate, DateTime EndDate, string ReportType)
         {
-            throw new NotImplementedException();
+            DayStatistics summary = Statistics<DayStatistics>(SummaryColumns, "", "", StartDate, EndDate, null, null, SortExpresion.Count, true)[0];
+            System.Text.StringBuilder report = new System.Text.StringBuilder("<html><body><h1>" + ReportType + ": " + StartDate.ToString("yyyy-MM-dd") + " - " + EndDate.ToString("yyyy-MM-dd") + "</h1>");
+            report.Append("<p>" + summary.TransactionCount + " / " + summary.ProductCount + " / " + summary.TotalAmount.ToString("F2") + " / " + summary.TotalProfit.ToString("F2") + "</p><table>");
+            foreach (ProductStatistics product in ProductSales("", StartDate, EndDate, null, null, SortExpresion.Count, false))
+                report.Append("<tr><td>" + System.Web.HttpUtility.HtmlEncode(product.Name) + "</td><td>" + product.Count + "</td><td>" + product.Price.ToString("F2") +
+                    "</td><td>" + product.Profit.ToString("F2") + "</td></tr>");
+            return report.Append("</table></body></html>").ToString();
         }
 
         public void UpdateLastReportDate(DateTime LastReportDate, string ReportType)
         {
-            throw new NotImplementedException();
+            Execute("INSERT INTO settings (name, value) VALUES (@p0, @p1) ON CONFLICT (name) DO UPDATE SET value = EXCLUDED.value",
+                ReportType, LastReportDate.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public DataSet GetDataSetRealizations(string realizationsIDs, string invoiceType)
