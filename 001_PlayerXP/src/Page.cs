@@ -30,6 +30,28 @@ namespace PlayerXP
       ResetPlayingProgress();
     }
 
+    private void ResetPlayingProgress()
+    {
+      Progress.SetValue(Canvas.LeftProperty, 0.0);
+      PlayTime.Text = "00:00";
+    }
+
+    private void Player_CurrentStateChanged(object sender, RoutedEventArgs e)
+    {
+      if (Player.CurrentState == MediaElementState.Playing)
+      {
+        Timer.Start();
+        ControlPanelTimeLock = true;
+        ControlPanelPlayVideoStoryboard.Begin();
+      }
+      else
+      {
+        Timer.Stop();
+        if (Player.CurrentState == MediaElementState.Stopped)
+          ResetPlayingProgress();
+      }
+    }
+
     private void ControlPanelPlayVideoStoryboard_Completed(object sender, EventArgs e)
     {
       if (!ControlPanelMouseLock)
