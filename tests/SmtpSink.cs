@@ -35,11 +35,7 @@ namespace ShopTests
         /// <summary>The mail got so far, headers and body decoded (UTF-8 base64 and quoted-printable).</summary>
         public static List<string> Messages
         {
-            get
-            {
-                Thread.Sleep(200);
-                lock (messages) return messages.ConvertAll<string>(Decode);
-            }
+            get { lock (messages) return messages.ConvertAll<string>(Decode); }
         }
 
         private static string Decode(string raw)
