@@ -57,7 +57,7 @@ namespace ShopDAO
         /// <summary>IDs of all categories below the category.</summary>
         public List<int> GetSubcategoriesIDs(int CategoryID)
         {
-            return Query<int>("SELECT category_id FROM category_subtree(@p0) WHERE category_id <> @p0", ReadInt, CategoryID);
+            return Query<int>("SELECT category_id FROM category_subtree(@p0) WHERE category_id <> @p0 ORDER BY category_id", ReadInt, CategoryID);
         }
 
         public List<Category> GetChildCategories(int parentCategoryID, bool active, int? LanguageID)
