@@ -22,6 +22,7 @@ namespace ShopTests
             Assert.Equal("jeden tys. dwieście trzydzieści cztery  zł. pięćdziesiąt sześć  gr.", CommonTools.ConvertAmountToText(1234.56m));
             Assert.Equal("piętnaście  zł. zero gr.", CommonTools.ConvertAmountToText(15m));
             Assert.Equal("zero zł. siedem  gr.", CommonTools.ConvertAmountToText(0.07m));
+            Assert.Equal("dwa mln trzy  zł. zero gr.", CommonTools.ConvertAmountToText(2000003m));
             Assert.Equal("sto dwadzieścia  tys. dziewięćset pięć  zł. jedenaście  gr.", CommonTools.ConvertAmountToText(120905.11m));
         }
 

@@ -194,7 +194,7 @@ namespace ShopBLL
                 }
 
                 // grupy
-                if (stos.Count > 0)
+                if (stos.Count > 0 && liczby[0] + liczby[1] + liczby[2] > 0)
                 {
                     ret.Append(grupy[stos.Count] + " ");
                 }
