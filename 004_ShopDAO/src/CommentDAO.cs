@@ -64,14 +64,5 @@ namespace ShopDAO
                 productID, IDs(acceptList), IDs(unacceptList), IDs(hideList), IDs(unhideList));
             return true;
         }
-
-        private static int[] IDs(string list)
-        {
-            List<int> ids = new List<int>();
-            int id;
-            foreach (string item in (list ?? string.Empty).Split(','))
-                if (int.TryParse(item, out id)) ids.Add(id);
-            return ids.ToArray();
-        }
     }
 }

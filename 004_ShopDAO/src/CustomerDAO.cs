@@ -53,10 +53,6 @@ namespace ShopDAO
         /// <summary>The customers of the orders of the comma-separated ID list (what is not a number is left out).</summary>
         public List<Customer> GetCustomersByRealizartionIDs(string RealizationIDs, int? languageID)
         {
-            List<int> ids = new List<int>();
-            int id;
-            foreach (string item in RealizationIDs.Split(','))
-                if (int.TryParse(item, out id)) ids.Add(id);
             return Query<Customer>("SELECT r.*, " + Country("r.country_id") + " AS country, a.address_id, a.first_name AS a_first_name, a.last_name, a.street AS a_street, " +
                 "a.zip_code AS a_zip_code, a.city AS a_city, a.country_id AS a_country_id, " + Country("a.country_id") + " AS a_country, a.phone AS a_phone " +
                 "FROM realizations r JOIN realization_addresses a ON a.realization_id = r.realization_id WHERE r.realization_id = ANY(@p1) ORDER BY r.realization_id",
@@ -75,7 +71,7 @@ namespace ShopDAO
                     customer.RealizationAddress.Country = Get<string>(reader, "a_country");
                     customer.RealizationAddress.Phone = Get<string>(reader, "a_phone");
                     return customer;
-                }, languageID, ids.ToArray());
+                }, languageID, IDs(RealizationIDs));
         }
 
         /// <summary>SQL of the name of a country; -1 is Poland, as OrderManager.NewOrder sets it.</summary>

@@ -89,6 +89,16 @@ namespace ShopDAO
             return " LIMIT " + pageSize + " OFFSET " + (pageNumber - 1) * pageSize;
         }
 
+        /// <summary>The numbers of a comma-separated ID list; what is not a number is left out.</summary>
+        protected static int[] IDs(string list)
+        {
+            List<int> ids = new List<int>();
+            int id;
+            foreach (string item in (list ?? string.Empty).Split(','))
+                if (int.TryParse(item, out id)) ids.Add(id);
+            return ids.ToArray();
+        }
+
         protected static int ReadInt(NpgsqlDataReader reader)
         {
             return reader.GetInt32(0);

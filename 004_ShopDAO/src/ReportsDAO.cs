@@ -25,6 +25,12 @@ namespace ShopDAO
         private const string SummaryColumns = "count(DISTINCT s.realization_id) AS transactioncount, COALESCE(sum(s.amount), 0) AS totalamount, " +
             "COALESCE(sum(s.amount - s.cost), 0) AS totalprofit, COALESCE(sum(s.count), 0) AS productcount";
 
+        /// <summary>The last moment of the day, or of the month, that starts at start.</summary>
+        private static DateTime PeriodEnd(DateTime start, bool allMonth)
+        {
+            return (allMonth ? start.AddMonths(1) : start.AddDays(1)).AddTicks(-10);
+        }
+
         private List<ProductStatistics> ProductSales(string filter, DateTime startDate, DateTime endDate, int? LanguageID, object filterValue, SortExpresion expresion, bool ascending)
         {
             return Statistics<ProductStatistics>("shop_text('product', s.product_id, 'name', @p0::int) AS name, sum(s.amount) AS price, sum(s.cost) AS cost, " +
@@ -91,10 +97,7 @@ namespace ShopDAO
 
         public DataSet GetDataSetRealizations(string realizationsIDs, string invoiceType)
         {
-            List<int> ids = new List<int>();
-            int id;
-            foreach (string item in realizationsIDs.Split(','))
-                if (int.TryParse(item, out id)) ids.Add(id);
+            int[] ids = IDs(realizationsIDs);
             DataSet dataSet = new DataSet("Invoices");
             using (NpgsqlConnection connection = OpenConnection())
             {
@@ -103,12 +106,12 @@ namespace ShopDAO
                     "r.company_name, r.company_nip, r.company_street, r.company_zip_code, r.company_city, shop_text('payment', r.payment_id, 'name', NULL) AS payment, r.shipment_cost, " +
                     "(SELECT sum(count * price_netto) FROM realization_products WHERE realization_id = r.realization_id AND status_id IN (1, 2)) AS total_netto, " +
                     "(SELECT sum(count * price_brutto) FROM realization_products WHERE realization_id = r.realization_id AND status_id IN (1, 2)) + r.shipment_cost AS total_brutto " +
-                    "FROM realizations r WHERE r.realization_id = ANY(@p0) ORDER BY r.realization_id", ids.ToArray(), invoiceType)).Fill(dataSet, "Realization");
+                    "FROM realizations r WHERE r.realization_id = ANY(@p0) ORDER BY r.realization_id", ids, invoiceType)).Fill(dataSet, "Realization");
                 new NpgsqlDataAdapter(CreateCommand(connection, "SELECT rp.realization_id, shop_text('product', rp.product_id, 'name', NULL) AS name, sum(rp.count) AS count, " +
                     "rp.price_netto, rp.price_brutto, COALESCE(v.value, 0) AS vat, sum(rp.count) * rp.price_netto AS total_netto, sum(rp.count) * rp.price_brutto AS total_brutto " +
                     "FROM realization_products rp JOIN products p ON p.product_id = rp.product_id LEFT JOIN vat_rates v ON v.vat_rate_id = p.vat_rate_id " +
                     "WHERE rp.realization_id = ANY(@p0) AND rp.status_id IN (1, 2) GROUP BY rp.realization_id, rp.product_id, rp.price_netto, rp.price_brutto, v.value ORDER BY 1, 2",
-                    ids.ToArray())).Fill(dataSet, "Products");
+                    ids)).Fill(dataSet, "Products");
             }
             return dataSet;
         }
@@ -170,7 +173,7 @@ namespace ShopDAO
         public List<int> GetProductSellDays(int month, int year)
         {
             DateTime start = new DateTime(year, month, 1);
-            return Query<int>("SELECT DISTINCT extract(day FROM day)::integer FROM sales(@p0, @p1) ORDER BY 1", ReadInt, start, start.AddMonths(1).AddTicks(-10));
+            return Query<int>("SELECT DISTINCT extract(day FROM day)::integer FROM sales(@p0, @p1) ORDER BY 1", ReadInt, start, PeriodEnd(start, true));
         }
 
         public List<List<ProductStatistics>> GetDaySellStatistics(int month, int year, int? LanguageID)
@@ -184,13 +187,13 @@ namespace ShopDAO
         public DayStatistics GetDaySummaryStatistics(DateTime date, bool allMonth)
         {
             DateTime start = allMonth ? new DateTime(date.Year, date.Month, 1) : date.Date;
-            return Statistics<DayStatistics>(SummaryColumns, "", "", start, (allMonth ? start.AddMonths(1) : start.AddDays(1)).AddTicks(-10), null, null, SortExpresion.Count, true)[0];
+            return Statistics<DayStatistics>(SummaryColumns, "", "", start, PeriodEnd(start, allMonth), null, null, SortExpresion.Count, true)[0];
         }
 
         public List<ProductStatistics> GetProductSmallStatistics(DateTime day, bool allMonth, int? LanguageID)
         {
             DateTime start = allMonth ? new DateTime(day.Year, day.Month, 1) : day.Date;
-            return ProductSales("", start, (allMonth ? start.AddMonths(1) : start.AddDays(1)).AddTicks(-10), LanguageID, null, SortExpresion.Count, false);
+            return ProductSales("", start, PeriodEnd(start, allMonth), LanguageID, null, SortExpresion.Count, false);
         }
 
         public List<Language> GetAvailableLanguages(bool activeOnly)

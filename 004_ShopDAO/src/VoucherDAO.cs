@@ -98,11 +98,7 @@ namespace ShopDAO
         /// <summary>The vouchers of the comma-separated ID list; what is not a number is left out.</summary>
         public List<Voucher> GetVouchersByIDs(string IDs)
         {
-            List<int> ids = new List<int>();
-            int id;
-            foreach (string item in IDs.Split(','))
-                if (int.TryParse(item, out id)) ids.Add(id);
-            return Query<Voucher>(VoucherSelect + "WHERE v.voucher_id = ANY(@p0) ORDER BY v.voucher_id", ReadVoucher, ids.ToArray());
+            return Query<Voucher>(VoucherSelect + "WHERE v.voucher_id = ANY(@p0) ORDER BY v.voucher_id", ReadVoucher, DAOBase.IDs(IDs));
         }
 
         /// <summary>The vouchers of the last GenerateVouchers call.</summary>
