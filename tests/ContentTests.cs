@@ -118,7 +118,7 @@ namespace ShopTests
         private static void PartnerInSite()
         {
             ReportsManager reports = ReportsManager.Instance;
-            string banners = HttpContext.Current.Server.MapPath(Settings.BannersDirectory) + "\\";
+            string banners = HttpContext.Current.Server.MapPath(Settings.BannersDirectory) + "/";
             Partner partner = new Partner();
             partner.Url = "http://partner.example.com";
             partner.IsActive = true;

@@ -38,7 +38,7 @@ namespace ShopTests
 
         private static string SitePath(string directory, int productId, string name)
         {
-            return HttpContext.Current.Server.MapPath(directory) + CommonTools.ProductsPictureDirectory(productId).Replace("/", "\\") + "\\" + name;
+            return HttpContext.Current.Server.MapPath(directory + CommonTools.ProductsPictureDirectory(productId) + "/" + name);
         }
 
         [Fact]
@@ -135,6 +135,7 @@ namespace ShopTests
             Assert.False(File.Exists(SitePath(Settings.PictureDirectory, id, "front.png")));
             Assert.False(File.Exists(SitePath(Settings.PictureDirectory, id, front.Miniature.Name)));
             products.DeleteProductFiles(id);
+            Assert.False(Directory.Exists(SitePath(Settings.PictureDirectory, id, "")));
             Assert.Empty(products.GetPictures(id));
             Assert.True(products.DeleteProduct(id));
         }

@@ -822,8 +822,8 @@ namespace ShopBLL
                     p.Name = Path.GetFileName(p.Name);
                     p.Miniature.Name = Path.GetFileName(p.Miniature.Name);
 
-                    File.Move(sourcePath + "\\" + p.Name, destPath + "\\" + p.Name);
-                    File.Move(sourcePath + "\\" + p.Miniature.Name, destPath + "\\" + p.Miniature.Name);
+                    File.Move(sourcePath + Path.DirectorySeparatorChar + p.Name, destPath + Path.DirectorySeparatorChar + p.Name);
+                    File.Move(sourcePath + Path.DirectorySeparatorChar + p.Miniature.Name, destPath + Path.DirectorySeparatorChar + p.Miniature.Name);
 
                     p.ProductId = ProductID;
                     p.Miniature.ProductId = ProductID;
@@ -882,20 +882,20 @@ namespace ShopBLL
             // pobranie œcie¿ki do pliku ze zdjêciem
             string path = HttpContext.Current.Server.MapPath(Settings.PictureDirectory);
             PictureInfo pictureInfo = pictureDao.GetPicture(PictureID);
-            path += this.GetProductFilesPath(pictureInfo.ProductId).Replace("/", "\\");
+            path += this.GetProductFilesPath(pictureInfo.ProductId).Replace('/', Path.DirectorySeparatorChar);
 
             // usuniêcie wpisu do bazy danych
             if (pictureDao.RemovePicture(PictureID))
             {
                 // usuniêcie zdjêcia
-                string fileToDelete = path + "\\" + Path.GetFileName(pictureInfo.Name);
+                string fileToDelete = path + Path.DirectorySeparatorChar + Path.GetFileName(pictureInfo.Name);
                 if (File.Exists(fileToDelete))
                 {
                     File.Delete(fileToDelete);
                 }
 
                 // usuniêcie miniatury
-                fileToDelete = path + "\\" + Path.GetFileName(pictureInfo.Miniature.Name);
+                fileToDelete = path + Path.DirectorySeparatorChar + Path.GetFileName(pictureInfo.Miniature.Name);
                 if (File.Exists(fileToDelete))
                 {
                     File.Delete(fileToDelete);
@@ -990,7 +990,7 @@ namespace ShopBLL
             g.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             g.DrawImage(image, rec);
-            miniature.Save(path + "\\" + MiniatureName);
+            miniature.Save(path + Path.DirectorySeparatorChar + MiniatureName);
             image.Dispose();
             g.Dispose();
             miniature.Dispose();
@@ -1006,14 +1006,14 @@ namespace ShopBLL
         public string SaveFile(string name, byte[] fileByte, string path)
         {
             name = Path.GetFileName(name.Replace("\\", "/"));
-            StringBuilder filePath = new StringBuilder(path + "\\" + name);
+            StringBuilder filePath = new StringBuilder(path + Path.DirectorySeparatorChar + name);
 
             int i = 0;
             while (File.Exists(filePath.ToString()))
             {
                 filePath.Remove(0, filePath.Length);
                 filePath.Append(path);
-                filePath.Append("\\");
+                filePath.Append(Path.DirectorySeparatorChar);
                 filePath.Append(Path.GetFileNameWithoutExtension(name));
                 filePath.Append("_");
                 filePath.Append(i);
@@ -1071,7 +1071,7 @@ namespace ShopBLL
 
                 foreach (char c in idAsString)
                 {
-                    sourcePath += "\\" + c;
+                    sourcePath += Path.DirectorySeparatorChar.ToString() + c;
                     if (!Directory.Exists(sourcePath))
                     {
                         Directory.CreateDirectory(sourcePath);
@@ -1092,7 +1092,7 @@ namespace ShopBLL
             {
                 foreach (char c in idAsString)
                 {
-                    list.Add(sourcePath += "\\" + c);
+                    list.Add(sourcePath += Path.DirectorySeparatorChar.ToString() + c);
                 }
             }
             return list;
@@ -1200,7 +1200,7 @@ namespace ShopBLL
 
                     d.FileName = Path.GetFileName(d.FileName);
 
-                    File.Move(sourcePath + "\\" + d.FileName, destPath + "\\" + d.FileName);
+                    File.Move(sourcePath + Path.DirectorySeparatorChar + d.FileName, destPath + Path.DirectorySeparatorChar + d.FileName);
 
                     d.ProductID = ProductID;
                 }
@@ -1232,11 +1232,11 @@ namespace ShopBLL
         {
             DocumentInfo documentInfo = documentDao.GetDocument(DocumentID);
             string path = HttpContext.Current.Server.MapPath(Settings.DocumentDirectory);
-            path += this.GetProductFilesPath(documentInfo.ProductID).Replace("/", "\\");
+            path += this.GetProductFilesPath(documentInfo.ProductID).Replace('/', Path.DirectorySeparatorChar);
 
             if (documentDao.DeleteDocument(DocumentID))
             {
-                string fileToDelete = path + "\\" + Path.GetFileName(documentInfo.FileName);
+                string fileToDelete = path + Path.DirectorySeparatorChar + Path.GetFileName(documentInfo.FileName);
                 if (File.Exists(fileToDelete))
                 {
                     File.Delete(fileToDelete);
@@ -1321,7 +1321,7 @@ namespace ShopBLL
 
                     v.FileName = Path.GetFileName(v.FileName);
 
-                    File.Move(sourcePath + "\\" + v.FileName, destPath + "\\" + v.FileName);
+                    File.Move(sourcePath + Path.DirectorySeparatorChar + v.FileName, destPath + Path.DirectorySeparatorChar + v.FileName);
 
                     v.ProductID = ProductID;
                 }
@@ -1380,11 +1380,11 @@ namespace ShopBLL
         {
             VideoInfo videoInfo = this.GetVideo(VideoID);
             string path = HttpContext.Current.Server.MapPath(Settings.VideoDirectory);
-            path += this.GetProductFilesPath(videoInfo.ProductID).Replace("/", "\\");
+            path += this.GetProductFilesPath(videoInfo.ProductID).Replace('/', Path.DirectorySeparatorChar);
 
             if (videoDao.DeleteVideo(VideoID))
             {
-                string fileToDelete = path + "\\" + Path.GetFileName(videoInfo.FileName);
+                string fileToDelete = path + Path.DirectorySeparatorChar + Path.GetFileName(videoInfo.FileName);
                 if (File.Exists(fileToDelete))
                 {
                     File.Delete(fileToDelete);

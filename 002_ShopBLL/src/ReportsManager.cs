@@ -1608,7 +1608,7 @@ namespace ShopBLL
             string path = HttpContext.Current.Server.MapPath(Settings.BannersDirectory);
             if (picture.Length > 0 && !string.IsNullOrEmpty(pictureName))
             {
-                string fileNamepath = path + "\\" + partner.Name;
+                string fileNamepath = path + System.IO.Path.DirectorySeparatorChar + partner.Name;
                 if (System.IO.File.Exists(fileNamepath)) System.IO.File.Delete(fileNamepath);
                 partner.Name = ProductsManager.Instance.SaveFile(pictureName, picture, path);
             }
@@ -1626,7 +1626,7 @@ namespace ShopBLL
             if (partnersDao.DeletePartner(PartnerId))
             {
                 string path = HttpContext.Current.Server.MapPath(Settings.BannersDirectory);
-                string fileNamepath = path + "\\" + thePartner.Name;
+                string fileNamepath = path + System.IO.Path.DirectorySeparatorChar + thePartner.Name;
                 if (System.IO.File.Exists(fileNamepath))
                 {
                     System.IO.File.Delete(fileNamepath);
