@@ -51,6 +51,11 @@ namespace ShopTests
             CommonTools.CreateCategoryTree(tree, leaves, "Komputery / ");
             Assert.Equal("Komputery / Dyski / SSD", leaves[1].Value);
             Assert.Equal(ssd, leaves[1].ID);
+            Category top = new Category();
+            top.Children.Add(tree);
+            leaves.Clear();
+            CommonTools.CreateCategoryTree(top, leaves, "", true);
+            Assert.Equal("Komputery / Dyski", leaves[1].Value);
 
             Assert.Equal(new List<int> { disks, ssd, hdd }, products.GetSubcategoriesIDs(computers));
             Assert.Equal(new List<int> { hdd, disks, computers }, products.GetCategoryAncestorIDs(hdd));
@@ -78,6 +83,7 @@ namespace ShopTests
             Assert.False(products.CheckIfCategoryProductsExist(disks));
             Assert.True(products.CheckIfProductsExistInSubcategories(computers));
             Assert.False(products.CheckIfProductsExistInSubcategories(hdd));
+            Assert.False(products.DeleteCategory(computers, true));
 
             int cables = NewCategory("Kable", disks, null);
             Assert.False(products.DeleteCategory(disks));
@@ -124,6 +130,7 @@ namespace ShopTests
             Assert.True(products.CheckIfProducerProductExist(eizo));
             Assert.False(products.CheckIfProducerProductExist(nec));
             Assert.True(products.DeleteProducer(nec));
+            Assert.False(products.DeleteProducer(eizo));
             Assert.DoesNotContain(products.GetProducers(false, null), delegate(Producer p) { return p.IDproducer == nec; });
 
             VatRate vat = new VatRate();

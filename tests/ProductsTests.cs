@@ -240,6 +240,7 @@ namespace ShopTests
             List<Products> crossSold = products.GetCrossSoldProducts(pad, null);
             Assert.Equal(console, Assert.Single(crossSold).IDproduct);
             Assert.Equal("konsola_thumb.png", crossSold[0].Pictures[0].Miniature.Name);
+            Assert.False(products.DeleteProduct(console));
         }
 
         [Fact]

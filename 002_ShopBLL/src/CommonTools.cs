@@ -335,7 +335,7 @@ namespace ShopBLL
                         if (child.Children.Count > 0)
                         {
                             if (withSubCategories) list.Add(new DictionaryValue(child.IDcategory, root + child.Name));
-                            CreateCategoryTree(child, list, root + child.Name + " / ");
+                            CreateCategoryTree(child, list, root + child.Name + " / ", withSubCategories);
                         }
                         else list.Add(new DictionaryValue(child.IDcategory, root + child.Name));
                     }

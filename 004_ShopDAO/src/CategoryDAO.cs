@@ -82,7 +82,8 @@ namespace ShopDAO
         /// <summary>Deletes the category; one with child categories only when DeleteChildren (they go with it).</summary>
         public bool DeleteCategory(int ID, bool DeleteChildren)
         {
-            return Execute("DELETE FROM categories WHERE category_id = @p0 AND (@p1 OR NOT EXISTS (SELECT 1 FROM categories WHERE parent_id = @p0)); " +
+            return Execute("DELETE FROM categories WHERE category_id = @p0 AND (@p1 OR NOT EXISTS (SELECT 1 FROM categories WHERE parent_id = @p0)) " +
+                "AND NOT EXISTS (SELECT 1 FROM products WHERE category_id IN (SELECT category_id FROM category_subtree(@p0))); " +
                 "DELETE FROM texts WHERE entity = 'category' AND entity_id NOT IN (SELECT category_id FROM categories)", ID, DeleteChildren) > 0;
         }
 

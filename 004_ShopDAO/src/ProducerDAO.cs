@@ -49,7 +49,8 @@ namespace ShopDAO
 
         public bool DeleteProducer(int ID)
         {
-            return Execute("DELETE FROM producers WHERE producer_id = @p0; DELETE FROM texts WHERE entity = 'producer' AND entity_id = @p0", ID) > 0;
+            return Execute("DELETE FROM producers WHERE producer_id = @p0 AND NOT EXISTS (SELECT 1 FROM products WHERE producer_id = @p0); " +
+                "DELETE FROM texts WHERE entity = 'producer' AND entity_id = @p0 AND NOT EXISTS (SELECT 1 FROM producers WHERE producer_id = @p0)", ID) > 0;
         }
 
         public bool CheckIfProducerProductExist(int ProducerId)

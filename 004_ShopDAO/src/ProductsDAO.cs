@@ -84,7 +84,8 @@ namespace ShopDAO
 
         public bool DeleteProduct(int ID)
         {
-            return Execute("DELETE FROM products WHERE product_id = @p0; DELETE FROM texts WHERE entity = 'product' AND entity_id = @p0", ID) > 0;
+            return Execute("DELETE FROM products WHERE product_id = @p0 AND NOT EXISTS (SELECT 1 FROM realization_products WHERE product_id = @p0); " +
+                "DELETE FROM texts WHERE entity = 'product' AND entity_id = @p0 AND NOT EXISTS (SELECT 1 FROM products WHERE product_id = @p0)", ID) > 0;
         }
 
         /// <summary>The active, visible products in a comparer's feed, with their main picture and the comparer's category.</summary>

@@ -37,7 +37,7 @@ namespace ShopDAO
 
         public bool DeleteVatRate(int VatRateID)
         {
-            return Execute("DELETE FROM vat_rates WHERE vat_rate_id = @p0", VatRateID) > 0;
+            return Execute("DELETE FROM vat_rates WHERE vat_rate_id = @p0 AND NOT EXISTS (SELECT 1 FROM products WHERE vat_rate_id = @p0)", VatRateID) > 0;
         }
     }
 }
