@@ -135,6 +135,7 @@ namespace ShopTests
             Assert.NotEqual(generated[0].Code, generated[1].Code);
             Assert.Equal(generated[3].IdVoucher, orders.GetVoucherByGuid(generated[3].Code.ToUpper(), false).IdVoucher);
             Assert.Null(orders.GetVoucherByGuid(generated[3].Code, true));
+            Assert.Null(orders.GetVoucherByGuid("%%%%%%%%", false));
             Assert.Equal(2, orders.GetVouchersByIDs(generated[0].IdVoucher + ",x," + generated[1].IdVoucher).Count);
 
             int pageNumber = 100;

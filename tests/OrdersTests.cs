@@ -128,6 +128,7 @@ namespace ShopTests
             Assert.Equal(new Dictionary<string, int> { { "Biurko1", 1 }, { "Krzesło2", 2 }, { "Krzesło3", 1 }, { "Krzesło4", 1 } }, counts);
             Assert.Equal(2, StorageManager.Instance.DeliveryProductInStock(chair, null)[0].Available);
             Assert.Equal(850m, orders.GetRealizationDetails(id).TotalAmountBrutto);
+            Assert.Equal(691.05m, orders.GetRealizationDetails(id).TotalAmountNetto);
 
             Voucher percent = new Voucher();
             percent.Type = VoucherType.Percent;
@@ -154,6 +155,7 @@ namespace ShopTests
             Assert.Equal(id, Assert.Single(orders.GetRealizationList("nowak", id.ToString(), "", "3", "true", ref pageNumber, 10, out count, chair.ToString())).IDRealization);
             Assert.Empty(orders.GetRealizationList("kowalski", "", "", "-1", "false", ref pageNumber, 10, out count, ""));
             orders.UpdateRealizationSetStatus(id, RealizationStatus.Returned);
+            Assert.Empty(orders.GetRealizationList("nowak", id.ToString(), "", "", true.ToString(), ref pageNumber, 10, out count, ""));
             Assert.Single(orders.GetRealizationListForCustomer(user, false));
             Assert.Empty(orders.GetRealizationListForCustomer(user, true));
             Assert.Contains(orders.GetRealizationList((int)RealizationStatus.Returned, ref pageNumber, 5, out count, true), delegate(Realization r) { return r.IDRealization == id; });

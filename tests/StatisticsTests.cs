@@ -94,7 +94,7 @@ namespace ShopTests
             Assert.Contains("Nowak Anna,Polna 3,00-950,Warszawa,600100200,0,0,215.00,x,,,,,zamówienie ID" + ids.Split(',')[0], csv);
             string blank = Shop.Run(TransferBlankInSite, "printouts", "RealizationID=" + ids.Split(',')[0] + "&ExportType=RTF");
             Assert.Contains("AmountAsText: dwieście  zł. zero gr.", blank);
-            string storage = Shop.Run(StorageReportInSite, "printouts", "CategoryID=-1&SortExpression=ProductName&SortDirection=Descending&ExportType=MSWord");
+            string storage = Shop.Run(StorageReportInSite, "printouts", "SortExpression=ProductName&SortDirection=Descending&ExportType=MSWord");
             Assert.True(storage.IndexOf("ProductName=Myszka") < storage.IndexOf("ProductName=Laptop"));
             Assert.Contains("TLp: Lp.", Shop.Run(AddressListInSite, "printouts", "RealizationIDs=" + ids + "&ExportType=MSExcel"));
             string vouchers = Shop.Run(VouchersInSite, "printouts", "IDs=" + Shop.Run(NewVoucherInSite) + "&ExportType=MSExcel_Data_only");

@@ -61,6 +61,12 @@ namespace ShopTests
             Assert.Contains(storage.GetDeliveries(), delegate(Delivery d) { return d.DeliveryId == giveBack.DeliveryId && d.IsReturn; });
             Assert.Equal(2, storage.DeliveryBetweenDates(DateTime.Now.AddMinutes(-5), DateTime.Now.AddMinutes(5)).FindAll(delegate(Delivery d) { return d.DeliveryId >= delivery.DeliveryId; }).Count);
             Assert.True(storage.OldestDeliveryDate() <= DateTime.Now);
+            Delivery second = NewDelivery(mouse, 2, 12);
+            storage.SaveNewDelivery(second);
+            Delivery named = NewDelivery(mouse, 1, 0);
+            named.Products[0].DeliveryId = second.DeliveryId;
+            Assert.True(storage.SaveReturnDelivery(named));
+            Assert.Equal(1, storage.DeliveryProductInStock(mouse, null)[1].Available);
 
             object order = Shop.Scalar("INSERT INTO realizations DEFAULT VALUES RETURNING realization_id");
             Shop.Scalar("UPDATE specimens SET realization_id = @p0 WHERE product_id = @p1", order, keyboard);

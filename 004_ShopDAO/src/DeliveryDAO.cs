@@ -38,7 +38,7 @@ namespace ShopDAO
             return Save(delivery, false);
         }
 
-        /// <summary>Saves a return to the supplier: Count units in stock of each product leave stock, the oldest first.
+        /// <summary>Saves a return to the supplier: Count units in stock of each product leave stock, from the delivery that the batch names, else the oldest first.
         /// Nothing is saved when there are fewer units in stock.</summary>
         public bool SaveReturnDelivery(Delivery delivery)
         {
@@ -56,9 +56,9 @@ namespace ShopDAO
                 foreach (ProductBatch batch in delivery.Products)
                 {
                     string sql = isReturn
-                        ? "UPDATE specimens SET return_id = @p0 WHERE specimen_id IN (SELECT specimen_id FROM specimens WHERE product_id = @p1 AND realization_id IS NULL AND return_id IS NULL ORDER BY specimen_id LIMIT @p2)"
+                        ? "UPDATE specimens SET return_id = @p0 WHERE specimen_id IN (SELECT specimen_id FROM specimens WHERE product_id = @p1 AND realization_id IS NULL AND return_id IS NULL AND (@p4 <= 0 OR delivery_id = @p4) ORDER BY specimen_id LIMIT @p2)"
                         : "INSERT INTO specimens (delivery_id, product_id, cost) SELECT @p0, @p1, @p3 FROM generate_series(1, @p2)";
-                    if (CreateCommand(connection, sql, delivery.DeliveryId, batch.ProductId, batch.Count, batch.Cost).ExecuteNonQuery() != batch.Count)
+                    if (CreateCommand(connection, sql, delivery.DeliveryId, batch.ProductId, batch.Count, batch.Cost, batch.DeliveryId).ExecuteNonQuery() != batch.Count)
                         return false;
                 }
                 transaction.Commit();

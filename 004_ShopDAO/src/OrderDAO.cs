@@ -174,7 +174,7 @@ namespace ShopDAO
             return List("WHERE (r.first_name || ' ' || r.surname || ' ' || COALESCE(r.email, '')) ILIKE '%' || @p0 || '%' AND (@p1::int IS NULL OR r.realization_id = @p1) " +
                 "AND (@p2::int IS NULL OR r.payment_id = @p2) AND (@p3::int IS NULL OR r.status_id = @p3) AND (NOT @p4 OR r.status_id NOT IN (4, 5, 6, 7)) " +
                 "AND (@p5::int IS NULL OR EXISTS (SELECT 1 FROM realization_products WHERE realization_id = r.realization_id AND product_id = @p5))",
-                ref pageNumber, pageSize, out orderCount, Customer ?? "", Number(ID), Number(PaymentType), Number(StatusID), OnlyActive == "true", Number(ProductId));
+                ref pageNumber, pageSize, out orderCount, Customer ?? "", Number(ID), Number(PaymentType), Number(StatusID), string.Equals(OnlyActive, "true", StringComparison.OrdinalIgnoreCase), Number(ProductId));
         }
 
         /// <summary>One page of the orders of the status (-1: any); with IncludeMissing only those with missing units, with false only those without.</summary>
@@ -258,7 +258,7 @@ namespace ShopDAO
 
         public void UptateOrderedProductPrice(int RealizationID, int ProductID, decimal NewPrice)
         {
-            Execute("UPDATE realization_products SET price_brutto = @p2 WHERE realization_id = @p0 AND product_id = @p1", RealizationID, ProductID, NewPrice);
+            Execute("UPDATE realization_products SET price_brutto = @p2, price_netto = COALESCE(round(price_netto * @p2 / NULLIF(price_brutto, 0), 2), price_netto) WHERE realization_id = @p0 AND product_id = @p1", RealizationID, ProductID, NewPrice);
         }
 
         private List<ProductBatch> Ordered(string where, int? LanguageID, object argument)

@@ -43,13 +43,13 @@ namespace ShopDAO
 
         /// <summary>
         /// The storage state: each delivered product with the units delivered (Count) and in stock (Available), their average cost
-        /// and its last delivery. Category -1, product -1 and name "" mean all.
+        /// and its last delivery. Category -1 or 0 (the root), product -1 and name "" mean all.
         /// </summary>
         public List<ProductBatch> DeliveryProductForStorage(int categoryId, ProductBatch.SortExpresion sortExpression, bool Ascending, int productId, string ProductName, int? LanguageID)
         {
             string[] columns = { "available", "category_name", "cost", "count", "delivery_date", "delivery_id", "price_netto", "product_id", "product_name" };
             return Query<ProductBatch>(BatchSelect("max(d.delivery_id)", "max(d.date)") +
-                "WHERE (@p1 = -1 OR p.category_id IN (SELECT category_id FROM category_subtree(@p1))) AND (@p2 = -1 OR p.product_id = @p2) " +
+                "WHERE (@p1 <= 0 OR p.category_id IN (SELECT category_id FROM category_subtree(@p1))) AND (@p2 = -1 OR p.product_id = @p2) " +
                 "GROUP BY p.product_id HAVING @p3 = '' OR shop_text('product', p.product_id, 'name', @p0::int) ILIKE '%' || @p3 || '%' " +
                 "ORDER BY " + columns[(int)sortExpression] + (Ascending ? "" : " DESC") + ", product_id", ReadBatch, LanguageID, categoryId, productId, ProductName ?? "");
         }

@@ -73,7 +73,7 @@ namespace ShopDAO
         /// <summary>The voucher whose code, without dashes, starts with the given characters; used or not as asked (null: either).</summary>
         public Voucher GetVoucherByGuid(string Code, bool? Used)
         {
-            return QueryOne<Voucher>(VoucherSelect + "WHERE replace(v.code, '-', '') LIKE @p0 || '%' AND (@p1::bool IS NULL OR v.used = @p1)", ReadVoucher, Code.ToLower(), Used);
+            return QueryOne<Voucher>(VoucherSelect + "WHERE starts_with(replace(v.code, '-', ''), @p0) AND (@p1::bool IS NULL OR v.used = @p1)", ReadVoucher, Code.ToLower(), Used);
         }
 
         /// <summary>One page of the used or unused vouchers, the newest first; Count is the number of all of them.</summary>
