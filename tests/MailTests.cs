@@ -46,13 +46,18 @@ namespace ShopTests
             order.Voucher = orders.GetVoucherByGuid(orders.GetVouchersByIDs(orders.SaveVoucher(NewValueVoucher()).ToString())[0].Code, false);
             reports.SendVoucherCreatedNotification(order);
             Assert.Contains("bon Bon kwotowy o kodzie " + order.Voucher.Code + " (wartość 20,00, przy zamówieniu od 100,00 zł)", SmtpSink.Messages[3]);
+            Voucher free = new Voucher();
+            free.Type = VoucherType.FreeShipment;
+            order.Voucher = orders.GetVouchersByIDs(orders.SaveVoucher(free).ToString())[0];
+            reports.SendVoucherCreatedNotification(order);
+            Assert.Contains("(wartość Darmowa wysyłka, przy", SmtpSink.Messages[4]);
 
             CustomersTests.NewUser("nowy", "Klient", false);
             MembershipUser user = Membership.GetUser("nowy");
             reports.SendAccountCreatedConfirmationEmail(user, HttpContext.Current);
-            Assert.Contains("confirm=" + user.ProviderUserKey + "\">Aktywuj konto</a>", SmtpSink.Messages[4]);
+            Assert.Contains("confirm=" + user.ProviderUserKey + "\">Aktywuj konto</a>", SmtpSink.Messages[5]);
             reports.SendAccountActivatedConfirmationEmail(user, HttpContext.Current);
-            Assert.Contains("Twoje konto (nowy@example.com) jest aktywne", SmtpSink.Messages[5]);
+            Assert.Contains("Twoje konto (nowy@example.com) jest aktywne", SmtpSink.Messages[6]);
         }
 
         private static Voucher NewValueVoucher()
@@ -77,6 +82,11 @@ namespace ShopTests
             int polish = reports.GetDefaultLanguage().LanguageID.Value;
             int english = CategoriesTests.AddInactiveLanguage("en-IE");
             Shop.Scalar("INSERT INTO newsletter_subscribers VALUES ('ala@example.com', @p0), ('ola@example.com', NULL), ('john@example.com', @p1)", polish, english);
+            Customer ewa = new Customer();
+            ewa.Email = "ewa@example.com";
+            ewa.PreferedLanguageID = english;
+            ewa.NewsSubscription = true;
+            OrderManager.Instance.AddCustomerToProfile(CustomersTests.NewUser("ewa", "Klient", false), ewa);
             Newsletter newsletter = new Newsletter();
             newsletter.Title = "Nowości";
             newsletter.Content = "<p>Nowe produkty</p>";
@@ -90,11 +100,14 @@ namespace ShopTests
 
             reports.SendNewsletters();
             List<string> mails = SmtpSink.Messages;
-            Assert.Contains(mails, delegate(string m) { return m.Contains("john@example.com") && m.Contains("Subject: News"); });
+            Assert.Contains(mails, delegate(string m) { return m.Contains("ewa@example.com") && m.Contains("Subject: News"); });
             Assert.Contains(mails, delegate(string m) { return m.Contains("ola@example.com") && m.Contains("Subject: Nowości"); });
             Assert.Empty(reports.GetNewsletterMailingList(id, 100));
             Assert.Empty(reports.GetNewsletterToSend());
             Assert.True(reports.DeleteNewsletter(id));
+            ewa.NewsSubscription = false;
+            OrderManager.Instance.UpdateCustomer(ewa);
+            Assert.Null(Shop.Scalar("SELECT 1 FROM newsletter_subscribers WHERE email = 'ewa@example.com'"));
             reports.DeleteLanguage(english);
         }
 

@@ -35,8 +35,8 @@ namespace ShopTests
             int first = OrdersTests.PlaceOrder(laptop, 2, transfer, null, null);
             int second = OrdersTests.PlaceOrder(mouse, 1, transfer, null, null);
             int third = OrdersTests.PlaceOrder(mouse, 3, cash, null, null);
-            Shop.Scalar("UPDATE realizations SET start_date = '2020-03-10 12:00' WHERE realization_id IN (@p0, @p1)", first, second);
-            Shop.Scalar("UPDATE realizations SET start_date = '2020-03-11 12:00', company_name = 'Firma' WHERE realization_id = @p0", third);
+            Shop.Scalar("UPDATE realizations SET start_date = '2020-03-10 12:00' WHERE realization_id IN (@p0, @p1); UPDATE realization_addresses SET phone = NULL WHERE realization_id = @p0", first, second);
+            Shop.Scalar("UPDATE realizations SET start_date = '2020-03-11 12:00', company_name = 'Firma' WHERE realization_id = @p0; UPDATE realization_addresses SET country_id = 20 WHERE realization_id = @p0", third);
             return first + "," + third;
         }
 
@@ -87,11 +87,12 @@ namespace ShopTests
             Assert.Contains("name=Myszka; count=3", invoice);
             string stickers = Shop.Run(StickersInSite, "printouts", "RealizationIDs=" + ids + "&Offset=2&ExportType=HTML");
             Assert.Contains("<p>Report: AdressSticker.rpt</p>", stickers);
-            Assert.Contains("Name=Firma\nAnna Nowak; Adress=Polna 3\n00-950 Warszawa\nPOLSKA; RealizationID=ID" + ids.Split(',')[1], HttpUtility.HtmlDecode(stickers));
+            Assert.Contains("Name=Firma\nAnna Nowak; Adress=Polna 3\n00-950 Warszawa\nNIEMCY; RealizationID=ID" + ids.Split(',')[1], HttpUtility.HtmlDecode(stickers));
+            Assert.Contains("Warszawa; RealizationID=ID" + ids.Split(',')[0], stickers);
             Assert.Equal(3, stickers.Split(new string[] { "Name=; Adress=;" }, StringSplitOptions.None).Length);
             string csv = Shop.Run(AddressCsvInSite, "printouts", "RealizationIDs=" + ids);
             Assert.StartsWith("Adresat,Ulica", csv);
-            Assert.Contains("Nowak Anna,Polna 3,00-950,Warszawa,600100200,0,0,215.00,x,,,,,zamówienie ID" + ids.Split(',')[0], csv);
+            Assert.Contains("Nowak Anna,Polna 3,00-950,Warszawa,,0,0,215.00,x,,,,,zamówienie ID" + ids.Split(',')[0], csv);
             string blank = Shop.Run(TransferBlankInSite, "printouts", "RealizationID=" + ids.Split(',')[0] + "&ExportType=RTF");
             Assert.Contains("AmountAsText: dwieście  zł. zero gr.", blank);
             string storage = Shop.Run(StorageReportInSite, "printouts", "SortExpression=ProductName&SortDirection=Descending&ExportType=MSWord");

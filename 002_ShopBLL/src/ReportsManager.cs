@@ -556,6 +556,10 @@ namespace ShopBLL
 					{
 						tempString.Replace("?VoucherValue?", ((decimal)realization.Voucher.Value).ToString("F2"));
 					}
+					else
+					{
+						tempString.Replace("?VoucherValue?", realization.Voucher.TypeString);
+					}
 				}
 				Notification.Header = Notification.Header.Replace("?IDRealization?", realization.IDRealization.ToString());
 			}
@@ -1084,7 +1088,7 @@ namespace ShopBLL
                     {
                         Name = customer.CompanyName + "\n" + customer.RealizationAddress.FirstName + " " + customer.RealizationAddress.LastName;
                         Adress = customer.RealizationAddress.Street + "\n" + customer.RealizationAddress.ZipCode + " " + customer.RealizationAddress.City;
-                        if (!customer.RealizationAddress.Country.ToUpper().Equals("POLAND"))
+                        if (customer.RealizationAddress.CountryID > 1)
                             Adress = Adress + "\n" + customer.RealizationAddress.Country.ToUpper();
                         dataTable.Rows.Add(new object[] { Name, Adress, "ID" + customer.RealizationID });
                     }

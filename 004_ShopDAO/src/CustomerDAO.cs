@@ -41,6 +41,10 @@ namespace ShopDAO
                 customer.CompanyCity, customer.CompanyZipCode, customer.NewsSubscription };
         }
 
+        /// <summary>Puts the customer's email (@p6) with the language (@p8) among the newsletter's subscribers, or takes it off, as news_subscription (@p15) says.</summary>
+        private const string Subscription = "; INSERT INTO newsletter_subscribers (email, language_id) SELECT @p6, @p8 WHERE @p15 AND @p6::varchar IS NOT NULL " +
+            "ON CONFLICT (email) DO UPDATE SET language_id = excluded.language_id; DELETE FROM newsletter_subscribers WHERE email = @p6 AND NOT @p15";
+
         private static readonly string CustomerSelect = "SELECT c.*, " + Text("country", "c.country_id", "name") + " AS country FROM customers c ";
 
         /// <summary>The customer of the order as ordered, with the order's delivery address.</summary>
@@ -69,7 +73,7 @@ namespace ShopDAO
                     customer.RealizationAddress.City = Get<string>(reader, "a_city");
                     customer.RealizationAddress.CountryID = Get<int>(reader, "a_country_id");
                     customer.RealizationAddress.Country = Get<string>(reader, "a_country");
-                    customer.RealizationAddress.Phone = Get<string>(reader, "a_phone");
+                    customer.RealizationAddress.Phone = Get<string>(reader, "a_phone") ?? string.Empty;
                     return customer;
                 }, languageID, IDs(RealizationIDs));
         }
@@ -86,7 +90,7 @@ namespace ShopDAO
             List<object> values = new List<object>(Values(customer));
             values.Add(profileId);
             customer.IDCustomer = (int)Scalar("INSERT INTO customers (" + CustomerColumns + ", user_id) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, " +
-                "@p10, @p11, @p12, @p13, @p14, @p15, @p16) RETURNING customer_id", values.ToArray());
+                "@p10, @p11, @p12, @p13, @p14, @p15, @p16) RETURNING customer_id" + Subscription, values.ToArray());
             return true;
         }
 
@@ -105,7 +109,7 @@ namespace ShopDAO
             List<object> values = new List<object>(Values(customer));
             values.Add(customer.IDCustomer);
             return Execute("UPDATE customers SET (" + CustomerColumns + ") = (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15) " +
-                "WHERE customer_id = @p16", values.ToArray()) > 0;
+                "WHERE customer_id = @p16" + Subscription, values.ToArray()) > 0;
         }
 
         /// <summary>
