@@ -113,6 +113,7 @@ namespace ShopTests
             Assert.Empty(baskets.GetBasket("basket-a", null));
             Assert.True(baskets.ClearAllBaskets());
             Assert.Empty(baskets.GetAllBasketsItems(null));
+            Assert.False(ProductsManager.Instance.DeleteVatRate(vat.VatRateID));
         }
     }
 }
