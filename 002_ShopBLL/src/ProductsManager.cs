@@ -1025,7 +1025,7 @@ namespace ShopBLL
             fileStream.Write(fileByte, 0, fileByte.Length);
             fileStream.Close();
             fileStream.Dispose();
-            return Path.GetFileName(filePath.ToString().Replace("\\", "/")); ;
+            return Path.GetFileName(filePath.ToString()); ;
         }
 
         /// <summary>
