@@ -17,8 +17,9 @@ namespace ShopBLL
         {
             get
             {
-                if (_Instance == null)
-                    _Instance = new BasketManager();
+                lock (typeof(BasketManager))
+                    if (_Instance == null)
+                        _Instance = new BasketManager();
 
                 return _Instance;
             }

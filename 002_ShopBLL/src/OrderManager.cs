@@ -32,8 +32,9 @@ namespace ShopBLL
         {
             get
             {
-                if (_Instance == null)
-                    _Instance = new OrderManager();
+                lock (typeof(OrderManager))
+                    if (_Instance == null)
+                        _Instance = new OrderManager();
 
                 return _Instance;
             }

@@ -49,8 +49,9 @@ namespace ShopBLL
         {
             get
             {
-                if (_Instance == null)
-                    _Instance = new ProductsManager();
+                lock (typeof(ProductsManager))
+                    if (_Instance == null)
+                        _Instance = new ProductsManager();
                 return _Instance;
             }
         }

@@ -37,7 +37,8 @@ namespace ShopBLL
         {
             get
             {
-                if (_Instance == null) _Instance = new ReportsManager();
+                lock (typeof(ReportsManager))
+                    if (_Instance == null) _Instance = new ReportsManager();
                 return _Instance;
             }
         }

@@ -23,8 +23,9 @@ namespace ShopBLL
         {
             get
             {
-                if (_Instance == null)
-                    _Instance = new StorageManager();
+                lock (typeof(StorageManager))
+                    if (_Instance == null)
+                        _Instance = new StorageManager();
 
                 return _Instance;
             }
