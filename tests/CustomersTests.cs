@@ -136,6 +136,7 @@ namespace ShopTests
             Assert.Equal(generated[3].IdVoucher, orders.GetVoucherByGuid(generated[3].Code.ToUpper(), false).IdVoucher);
             Assert.Null(orders.GetVoucherByGuid(generated[3].Code, true));
             Assert.Null(orders.GetVoucherByGuid("%%%%%%%%", false));
+            Assert.Null(orders.GetVoucherByGuid("ab-c", false));
             Assert.Equal(2, orders.GetVouchersByIDs(generated[0].IdVoucher + ",x," + generated[1].IdVoucher).Count);
 
             int pageNumber = 100;
@@ -160,11 +161,11 @@ namespace ShopTests
             Assert.True(orders.GetUsedRealizationVoucher((int)order).Used);
             Assert.Equal(valueId, Assert.Single(orders.GetCustomerVouchers(owner.IDCustomer)).IdVoucher);
 
-            List<BasketItem> basket = new List<BasketItem> { new BasketItem(1, "A", 100m, 1, 23m), new BasketItem(2, "B", 50m, 1, 23m) };
+            List<BasketItem> basket = new List<BasketItem> { new BasketItem(3, "C", 5m, 1, 23m), new BasketItem(1, "A", 100m, 1, 23m), new BasketItem(2, "B", 50m, 1, 23m) };
             List<BasketItem> discounted = orders.IncludeVoucherToOrder(basket, percent);
-            Assert.Equal(new decimal[] { 90m, 45m }, new decimal[] { discounted[0].PriceBrutto, discounted[1].PriceBrutto });
+            Assert.Equal(new decimal[] { 0.5m, 10m, 5m }, new decimal[] { discounted[0].PriceBrutto, discounted[1].PriceBrutto, discounted[2].PriceBrutto });
             discounted = orders.IncludeVoucherToOrder(basket, value);
-            Assert.Equal(new decimal[] { 85m, 35m }, new decimal[] { discounted[0].PriceBrutto, discounted[1].PriceBrutto });
+            Assert.Equal(new decimal[] { 1m, 84m, 40m }, new decimal[] { discounted[0].PriceBrutto, discounted[1].PriceBrutto, discounted[2].PriceBrutto });
         }
     }
 }

@@ -132,9 +132,9 @@ namespace ShopTests
 
             Voucher percent = new Voucher();
             percent.Type = VoucherType.Percent;
-            percent.Value = 50m;
+            percent.Value = 20m;
             orders.IncludeVoucherDiscount(id, orders.SaveVoucher(percent));
-            Assert.Equal(425m, orders.GetRealizationDetails(id).TotalAmountBrutto);
+            Assert.Equal(680m, orders.GetRealizationDetails(id).TotalAmountBrutto);
             Assert.True(orders.GetVoucherByGuid(percent.Code, true).Used);
 
             Realization order = orders.GetRealizationAllDetails(id, null);

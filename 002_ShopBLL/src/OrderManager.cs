@@ -534,7 +534,8 @@ namespace ShopBLL
 
         public Voucher GetVoucherByGuid(string VoucherCode, bool? Used)
         {
-            return voucherDao.GetVoucherByGuid(VoucherCode.Replace("-", "").Substring(0, 8), Used);
+            string code = VoucherCode.Replace("-", "");
+            return code.Length < 8 ? null : voucherDao.GetVoucherByGuid(code.Substring(0, 8), Used);
         }
 
         public List<BasketItem> IncludeVoucherToOrder(List<BasketItem> basket, Voucher voucher)
@@ -548,7 +549,7 @@ namespace ShopBLL
                     case VoucherType.Percent:
                         foreach (BasketItem item in basket)
                         {
-                            NewBasket.Add(new BasketItem(item.ProductId, item.Name, item.PriceBrutto * (voucher.Value.Value / 100), item.Count, item.VatRateValue));
+                            NewBasket.Add(new BasketItem(item.ProductId, item.Name, item.PriceBrutto * (1 - voucher.Value.Value / 100), item.Count, item.VatRateValue));
                         }
 
                         break;
@@ -564,10 +565,12 @@ namespace ShopBLL
 
                             if (newPrice < 1)
                             {
-                                savedSaldo += System.Math.Abs(((item.PriceBrutto - totalSaldo - savedSaldo) / item.Count) - 1);
+                                savedSaldo = System.Math.Abs(((item.PriceBrutto - totalSaldo - savedSaldo) / item.Count) - 1);
 
                                 newPrice = 1;
                             }
+                            else
+                                savedSaldo = 0;
 
                             NewBasket.Add(new BasketItem(item.ProductId, item.Name, newPrice, item.Count, item.VatRateValue));
                         }

@@ -297,13 +297,13 @@ namespace ShopDAO
 
         /// <summary>
         /// Applies the voucher to the order and marks it used by the order: a free shipment voucher clears the shipment's cost,
-        /// a percent voucher sets the prices to its percent of them, a value voucher takes its value off the products' total.
+        /// a percent voucher takes its percent off the prices, a value voucher takes its value off the products' total.
         /// </summary>
         public void IncludeVoucherDiscount(int RealizationID, int VoucherId)
         {
             Execute("UPDATE realizations SET shipment_cost = 0 WHERE realization_id = @p0 AND (SELECT type FROM vouchers WHERE voucher_id = @p1) = 1; " +
                 "UPDATE realization_products p SET price_brutto = round(price_brutto * f.factor, 2), price_netto = round(price_netto * f.factor, 2) FROM (SELECT CASE v.type " +
-                "WHEN 2 THEN v.value / 100 ELSE GREATEST(t.total - v.value, 0) / NULLIF(t.total, 0) END AS factor FROM vouchers v, " +
+                "WHEN 2 THEN 1 - v.value / 100 ELSE GREATEST(t.total - v.value, 0) / NULLIF(t.total, 0) END AS factor FROM vouchers v, " +
                 "(SELECT sum(count * price_brutto) AS total FROM realization_products WHERE realization_id = @p0 AND status_id IN (1, 2)) t WHERE v.voucher_id = @p1 AND v.type IN (2, 3)) f " +
                 "WHERE p.realization_id = @p0 AND f.factor IS NOT NULL; " +
                 "UPDATE vouchers SET used = true, used_realization_id = @p0 WHERE voucher_id = @p1; UPDATE realizations SET voucher_id = @p1 WHERE realization_id = @p0", RealizationID, VoucherId);
