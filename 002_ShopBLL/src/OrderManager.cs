@@ -455,6 +455,10 @@ namespace ShopBLL
                     return rm.GetString("OnlinePayment");
                 case "Transfer" :
                     return rm.GetString("Transfer");
+                case "Delayed":
+                    return rm.GetString("DelayedPaymentStatus");
+                case "PayPal":
+                    return rm.GetString("PayPal");
             }
 
             return rm.GetString("Transfer"); ;
