@@ -136,6 +136,9 @@ namespace ShopTests
             Assert.False(File.Exists(SitePath(Settings.PictureDirectory, id, front.Miniature.Name)));
             products.DeleteProductFiles(id);
             Assert.False(Directory.Exists(SitePath(Settings.PictureDirectory, id, "")));
+            Directory.CreateDirectory(SitePath(Settings.PictureDirectory, id, "0"));
+            products.DeleteProductFiles(id);
+            Assert.True(Directory.Exists(SitePath(Settings.PictureDirectory, id, "0")));
             Assert.Empty(products.GetPictures(id));
             Assert.True(products.DeleteProduct(id));
         }

@@ -1133,7 +1133,7 @@ namespace ShopBLL
             {
                 if (Directory.Exists(path[path.Count - 1]))
                 {
-                    files = Directory.GetFileSystemEntries(path[path.Count - 1]);
+                    files = Directory.GetFiles(path[path.Count - 1]);
 
                     if (files.Length > 0)
                     {
@@ -1241,8 +1241,8 @@ namespace ShopBLL
                 if (File.Exists(fileToDelete))
                 {
                     File.Delete(fileToDelete);
-                    return true;
                 }
+                return true;
             }
             return false;
         }
@@ -1389,8 +1389,8 @@ namespace ShopBLL
                 if (File.Exists(fileToDelete))
                 {
                     File.Delete(fileToDelete);
-                    return true;
                 }
+                return true;
             }
             return false;
         }
