@@ -230,7 +230,7 @@ namespace ShopBLL
         /// <returns>informacja o zmianach cen produktu</returns>
         public PriceChange GetProductPriceChanges(int _ProductID, int? LanguageID)
         {
-            return productDao.GetProductPriceChanges(_ProductID, CommonTools.CurrentLanguageID);
+            return productDao.GetProductPriceChanges(_ProductID, LanguageID);
         }
 
         /// <summary>
