@@ -21,6 +21,7 @@ namespace ShopTests
             ReportsManager reports = ReportsManager.Instance;
             OrderManager orders = OrderManager.Instance;
             SmtpSink.Start("");
+            Shop.Scalar("WITH r AS (INSERT INTO realizations (email, delayed_payment_date) VALUES ('brak', now()) RETURNING realization_id) INSERT INTO realization_addresses (realization_id) SELECT realization_id FROM r");
             int category = CategoriesTests.NewCategory("Poczta", null, null);
             int id = OrdersTests.PlaceOrder(ProductsTests.NewProduct("Czajnik", category, 80m), 1, OrdersTests.NewPayment("Transfer"), null, null);
             orders.AddProductToRealization(id, ProductsTests.NewProduct("Kubek", category, 12.5m), 2);

@@ -279,6 +279,7 @@ namespace ShopBLL
                         }
                         catch (Exception ex)
                         {
+                            lastReportDate = lastReportDate.AddDays(-1);
                             ErrorLogger.LogError(ex);
                         }
                     }
@@ -315,6 +316,7 @@ namespace ShopBLL
                         }
                         catch (Exception ex)
                         {
+                            lastReportDate = lastReportDate.AddMonths(-1);
                             ErrorLogger.LogError(ex);
                         }
                     }
@@ -420,25 +422,32 @@ namespace ShopBLL
 				{
 					if (!realization.PaymentNotificationSent)
 					{
-						NotificationTemplate paymentConfirmation;
-						switch (OrderManager.Instance.GetPaymentGroup(realization.PaymentID))
+						try
 						{
-							case PaymentGroups.Online: paymentConfirmation = GetNotificationTemplate("OnlinePaymentNotification", realization.iCustomer.PreferedLanguageID); break;
-							case PaymentGroups.Delayed: paymentConfirmation = GetNotificationTemplate("DelayedPaymentNotification", realization.iCustomer.PreferedLanguageID); break;
-							default: paymentConfirmation = GetNotificationTemplate("PaymentNotification", realization.iCustomer.PreferedLanguageID); break;
+							NotificationTemplate paymentConfirmation;
+							switch (OrderManager.Instance.GetPaymentGroup(realization.PaymentID))
+							{
+								case PaymentGroups.Online: paymentConfirmation = GetNotificationTemplate("OnlinePaymentNotification", realization.iCustomer.PreferedLanguageID); break;
+								case PaymentGroups.Delayed: paymentConfirmation = GetNotificationTemplate("DelayedPaymentNotification", realization.iCustomer.PreferedLanguageID); break;
+								default: paymentConfirmation = GetNotificationTemplate("PaymentNotification", realization.iCustomer.PreferedLanguageID); break;
+							}
+							paymentConfirmation = FillNotificationTemplate(realization, paymentConfirmation, null);
+							MailMessage newPaymentNotificationMail = new MailMessage();
+							newPaymentNotificationMail.From = new MailAddress(Settings.CompanyEmail, Settings.CompanyEmailDisplayName, Encoding.UTF8);
+							newPaymentNotificationMail.ReplyTo = newPaymentNotificationMail.From;
+							newPaymentNotificationMail.To.Add(new MailAddress(realization.iCustomer.Email, realization.iCustomer.FirstName + " " + realization.iCustomer.Surname));
+							newPaymentNotificationMail.Subject = paymentConfirmation.Header;
+							newPaymentNotificationMail.BodyEncoding = Encoding.UTF8;
+							newPaymentNotificationMail.SubjectEncoding = Encoding.UTF8;
+							newPaymentNotificationMail.IsBodyHtml = true;
+							newPaymentNotificationMail.Body = paymentConfirmation.Body;
+							smtpClient.Send(newPaymentNotificationMail);
+							OrderManager.Instance.SetPaymentNotificationSent(realization.IDRealization, true);
 						}
-						paymentConfirmation = FillNotificationTemplate(realization, paymentConfirmation, null);
-						MailMessage newPaymentNotificationMail = new MailMessage();
-						newPaymentNotificationMail.From = new MailAddress(Settings.CompanyEmail, Settings.CompanyEmailDisplayName, Encoding.UTF8);
-						newPaymentNotificationMail.ReplyTo = newPaymentNotificationMail.From;
-						newPaymentNotificationMail.To.Add(new MailAddress(realization.iCustomer.Email, realization.iCustomer.FirstName + " " + realization.iCustomer.Surname));
-						newPaymentNotificationMail.Subject = paymentConfirmation.Header;
-						newPaymentNotificationMail.BodyEncoding = Encoding.UTF8;
-						newPaymentNotificationMail.SubjectEncoding = Encoding.UTF8;
-						newPaymentNotificationMail.IsBodyHtml = true;
-						newPaymentNotificationMail.Body = paymentConfirmation.Body;
-						smtpClient.Send(newPaymentNotificationMail);
-						OrderManager.Instance.SetPaymentNotificationSent(realization.IDRealization, true);
+						catch (Exception ex)
+						{
+							ErrorLogger.LogError(ex);
+						}
 					}
 				}
 			}
@@ -1394,6 +1403,7 @@ namespace ShopBLL
 		{
 			ContentTemplate content = new ContentTemplate();
 			Language lang = reportsDao.GetLanguageByID(LanguageID);
+			if (lang == null) lang = reportsDao.GetDefaultLanguage();
 			string langDir = Settings.TemplatesDirectory + "/";
 			try
 			{
