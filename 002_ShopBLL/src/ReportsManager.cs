@@ -1345,29 +1345,37 @@ namespace ShopBLL
         {
             _ExportType = !string.IsNullOrEmpty(_ExportType) ? _ExportType : "PDF";
 
-            switch (_ExportType)
+            try
             {
-                case "PDF":
-                    _Report.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, context.Response, false, ExportName);
-                    break;
-                case "MSExcel":
-                    _Report.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.Excel, context.Response, false, ExportName);
-                    break;
-                case "MSExcel_Data_only":
-                    _Report.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.ExcelRecord, context.Response, false, ExportName);
-                    break;
-                case "RTF":
-                    _Report.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.RichText, context.Response, false, ExportName);
-                    break;
-                case "MSWord":
-                    _Report.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.WordForWindows, context.Response, false, ExportName);
-                    break;
-                case "HTML":
-                    System.IO.MemoryStream _MemoryStream = (System.IO.MemoryStream)_Report.ExportToStream(CrystalDecisions.Shared.ExportFormatType.HTML40);
-                    context.Response.Clear();
-                    context.Response.BinaryWrite(_MemoryStream.ToArray());
-                    context.Response.End();
-                    break;
+                switch (_ExportType)
+                {
+                    case "PDF":
+                        _Report.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, context.Response, false, ExportName);
+                        break;
+                    case "MSExcel":
+                        _Report.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.Excel, context.Response, false, ExportName);
+                        break;
+                    case "MSExcel_Data_only":
+                        _Report.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.ExcelRecord, context.Response, false, ExportName);
+                        break;
+                    case "RTF":
+                        _Report.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.RichText, context.Response, false, ExportName);
+                        break;
+                    case "MSWord":
+                        _Report.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.WordForWindows, context.Response, false, ExportName);
+                        break;
+                    case "HTML":
+                        System.IO.MemoryStream _MemoryStream = (System.IO.MemoryStream)_Report.ExportToStream(CrystalDecisions.Shared.ExportFormatType.HTML40);
+                        context.Response.Clear();
+                        context.Response.BinaryWrite(_MemoryStream.ToArray());
+                        context.Response.End();
+                        break;
+                }
+            }
+            finally
+            {
+                _Report.Close();
+                _Report.Dispose();
             }
         }
 

@@ -14,7 +14,7 @@ using CrystalDecisions.Shared;
 
 namespace CrystalDecisions.CrystalReports.Engine
 {
-    public class ReportDocument
+    public class ReportDocument : IDisposable
     {
         private string fileName;
         private readonly List<KeyValuePair<string, object>> parameters = new List<KeyValuePair<string, object>>();
@@ -69,6 +69,19 @@ namespace CrystalDecisions.CrystalReports.Engine
             response.ContentType = ContentType(formatType);
             response.AddHeader("content-disposition", (asAttachment ? "attachment" : "inline") + "; filename=" + attachmentName);
             response.Write(Render(formatType));
+        }
+
+        /// <summary>Releases the loaded report: its file, parameters and rows.</summary>
+        public void Close()
+        {
+            fileName = null;
+            parameters.Clear();
+            rows.Clear();
+        }
+
+        public void Dispose()
+        {
+            Close();
         }
 
         private string Render(ExportFormatType formatType)
