@@ -49,6 +49,7 @@ namespace ShopTests
         {
             Assert.Equal("1,3,22", CommonTools.CheckIDsList("1,a,3,,22;drop table x,22"));
             Assert.Equal("", CommonTools.CheckIDsList("a,b"));
+            Assert.Equal("a&lt;b<br />00-950 Warszawa", CommonTools.CreateAddress("a<b", "00-950", "Warszawa"));
             Assert.Equal("/1/0/7", CommonTools.ProductsPictureDirectory(107));
             Assert.Equal("", CommonTools.ProductsPictureDirectory(0));
         }

@@ -206,7 +206,9 @@ namespace ShopBLL
 
         public static string ConvertAmountToText(decimal Amount)
         {
-            return ConvertIntegerToText((int)Amount) + " " + rm.GetString("Currency") + ". " + ConvertIntegerToText((int)((Amount - decimal.Truncate(Amount)) * 100)) + " " + rm.GetString("CurrencyCent") + ".";
+            string minus = Amount < 0 ? rm.GetString("Minus") : string.Empty;
+            Amount = Math.Abs(Amount);
+            return minus + ConvertIntegerToText((int)Amount) + " " + rm.GetString("Currency") + ". " + ConvertIntegerToText((int)((Amount - decimal.Truncate(Amount)) * 100)) + " " + rm.GetString("CurrencyCent") + ".";
         }
 
         public static string ProductsPictureDirectory(int productId)
@@ -390,6 +392,7 @@ namespace ShopBLL
                     lang.Culture.StartsWith(System.Threading.Thread.CurrentThread.CurrentUICulture.Name))
                 {
                     HttpContext.Current.Session[LANGUAGE_KEY_SESSION] = lang.LanguageID;
+                    break;
                 }
             }
         }
@@ -414,7 +417,7 @@ namespace ShopBLL
         /// <returns></returns>
         public static string CreateAddress(string street, string zipCode, string city)
         {
-            return street + "<br />" + zipCode + " " + city;
+            return HttpUtility.HtmlEncode(street) + "<br />" + HttpUtility.HtmlEncode(zipCode + " " + city);
         }
 
         public static string GeneratePageFooter()
