@@ -42,7 +42,7 @@ namespace ShopDAO
         }
 
         /// <summary>Puts the customer's email (@p6) with the language (@p8) among the newsletter's subscribers, or takes it off, as news_subscription (@p15) says.</summary>
-        private const string Subscription = "; INSERT INTO newsletter_subscribers (email, language_id) SELECT @p6, @p8 WHERE @p15 AND @p6::varchar IS NOT NULL " +
+        private const string Subscription = "INSERT INTO newsletter_subscribers (email, language_id) SELECT @p6, @p8 WHERE @p15 AND @p6::varchar IS NOT NULL " +
             "ON CONFLICT (email) DO UPDATE SET language_id = excluded.language_id; DELETE FROM newsletter_subscribers WHERE email = @p6 AND NOT @p15";
 
         private static readonly string CustomerSelect = "SELECT c.*, " + Text("country", "c.country_id", "name") + " AS country FROM customers c ";
@@ -90,7 +90,7 @@ namespace ShopDAO
             List<object> values = new List<object>(Values(customer));
             values.Add(profileId);
             customer.IDCustomer = (int)Scalar("INSERT INTO customers (" + CustomerColumns + ", user_id) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, " +
-                "@p10, @p11, @p12, @p13, @p14, @p15, @p16) RETURNING customer_id" + Subscription, values.ToArray());
+                "@p10, @p11, @p12, @p13, @p14, @p15, @p16) RETURNING customer_id; " + Subscription, values.ToArray());
             return true;
         }
 
@@ -108,8 +108,11 @@ namespace ShopDAO
         {
             List<object> values = new List<object>(Values(customer));
             values.Add(customer.IDCustomer);
-            return Execute("UPDATE customers SET (" + CustomerColumns + ") = (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15) " +
-                "WHERE customer_id = @p16" + Subscription, values.ToArray()) > 0;
+            if (Execute("UPDATE customers SET (" + CustomerColumns + ") = (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15) " +
+                "WHERE customer_id = @p16", values.ToArray()) == 0)
+                return false;
+            Execute(Subscription, values.ToArray());
+            return true;
         }
 
         /// <summary>
