@@ -71,7 +71,7 @@ namespace PlayerXP
       {
         double left = (((Player.Position.Ticks*1.0)/(Player.NaturalDuration.TimeSpan.Ticks*1.0))*1.0)*(ProgressBar.ActualWidth-(4 + 4));
         Progress.SetValue(Canvas.LeftProperty, left);
-        PlayTime.Text = String.Format("{0:D2}:{1:D2}", Player.Position.Minutes, Player.Position.Seconds);
+        PlayTime.Text = String.Format("{0:D2}:{1:D2}", (int)Player.Position.TotalMinutes, Player.Position.Seconds);
       }
       catch{}
     }
