@@ -93,12 +93,12 @@ namespace ShopTests
             using (NpgsqlConnection connection = new NpgsqlConnection("Host=127.0.0.1;Username=shop;Password=shop;Database=shop_test"))
             {
                 connection.Open();
-                new NpgsqlCommand(File.ReadAllText(Path.Combine(Repository, "004_ShopDAO/sql/schema.sql")), connection).ExecuteNonQuery();
+                new NpgsqlCommand(File.ReadAllText(Path.Combine(Repository, "ShopDAO/sql/schema.sql")), connection).ExecuteNonQuery();
             }
 
             SiteDir = Path.Combine(Path.GetTempPath(), "shop-site-" + Guid.NewGuid().ToString("N"));
             Copy(Path.Combine(Repository, "example/site"), SiteDir);
-            Copy(Path.Combine(Repository, "002_ShopBLL/Templates"), Path.Combine(SiteDir, "Templates"));
+            Copy(Path.Combine(Repository, "ShopBLL/Templates"), Path.Combine(SiteDir, "Templates"));
             Copy(AppDomain.CurrentDomain.BaseDirectory, Path.Combine(SiteDir, "bin"));
             string config = Path.Combine(SiteDir, "web.config");
             File.WriteAllText(config, File.ReadAllText(config).Replace("Database=shop;", "Database=shop_test;"));
