@@ -69,7 +69,7 @@ namespace PlayerXP
     {
       try
       {
-        double left = (((Player.Position.Ticks*1.0)/(Player.NaturalDuration.TimeSpan.Ticks*1.0))*1.0)*(ProgressBar.ActualWidth-(4 + 4));
+        double left = (Player.Position.Ticks*1.0/Player.NaturalDuration.TimeSpan.Ticks)*(ProgressBar.ActualWidth-(4 + 4));
         Progress.SetValue(Canvas.LeftProperty, left);
         PlayTime.Text = String.Format("{0:D2}:{1:D2}", (int)Player.Position.TotalMinutes, Player.Position.Seconds);
       }

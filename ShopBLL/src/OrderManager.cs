@@ -188,7 +188,7 @@ namespace ShopBLL
                                         userId,
                                         createNewAccount,
                                         order.OtherAddress,
-                                        (order.Voucher == null ? (int?)null : (int?)order.Voucher.IdVoucher),
+                                        (order.Voucher == null ? (int?)null : order.Voucher.IdVoucher),
                                         order.iCustomer.NewsSubscription);
         }
 

@@ -409,7 +409,7 @@ namespace ShopBLL
         /// <param name="ProductList">lista produktów nale¿¹cych do pakietu</param>
         public void BundleSetProducts(int BundleID, List<Products> ProductList)
         {
-            List<Products> oldProducts = productDao.BundleGetProducts(BundleID, default(int?));
+            List<Products> oldProducts = productDao.BundleGetProducts(BundleID, null);
             List<Products> newProducts = new List<Products>();
 
             foreach (Products np in ProductList)

@@ -519,8 +519,8 @@ namespace ShopBLL
 						tempItemTemplate.Replace("?#PriceNetto?", product.PriceNetto.ToString());
 						tempItemTemplate.Replace("?#PriceBrutto?", product.PriceBrutto.ToString());
 						tempItemTemplate.Replace("?#Name?", HttpUtility.HtmlEncode(product.ProductName));
-						tempItemTemplate.Replace("?#TotalPriceNetto?", (product.PriceNetto * (decimal)product.Count).ToString());
-						tempItemTemplate.Replace("?#TotalPriceBrutto?", (product.PriceBrutto * (decimal)product.Count).ToString());
+						tempItemTemplate.Replace("?#TotalPriceNetto?", (product.PriceNetto * product.Count).ToString());
+						tempItemTemplate.Replace("?#TotalPriceBrutto?", (product.PriceBrutto * product.Count).ToString());
 						tempItemsList.Append(tempItemTemplate.ToString());
 						tempItemTemplate = new StringBuilder();
 						tempItemTemplate.Append(ItemTemplate);
