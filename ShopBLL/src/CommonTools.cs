@@ -232,13 +232,13 @@ namespace ShopBLL
             switch (StatusID)
             {
                 case -1: return rm.GetString("cmsOrdersListAll");
-                case 1: return rm.GetString("ForAcceptation");
-                case 2: return rm.GetString("NoPayment");
-                case 3: return rm.GetString("ToSend");
-                case 4: return rm.GetString("Finished");
-                case 5: return rm.GetString("PaymentCanceled");
-                case 6: return rm.GetString("OrderCanceled");
-                case 7: return rm.GetString("Returned");
+                case (int)RealizationStatus.ToApprove: return rm.GetString("ForAcceptation");
+                case (int)RealizationStatus.NotPaid: return rm.GetString("NoPayment");
+                case (int)RealizationStatus.ToSend: return rm.GetString("ToSend");
+                case (int)RealizationStatus.Finished: return rm.GetString("Finished");
+                case (int)RealizationStatus.PaymentCanceled: return rm.GetString("PaymentCanceled");
+                case (int)RealizationStatus.Canceled: return rm.GetString("OrderCanceled");
+                case (int)RealizationStatus.Returned: return rm.GetString("Returned");
                 default: return rm.GetString("Unknown");
             }
         }
@@ -248,9 +248,9 @@ namespace ShopBLL
             switch (TypeId)
             {
                 case -1: return rm.GetString("None");
-                case 1: return rm.GetString("FreeShipment");
-                case 2: return rm.GetString("PercentVoucher");
-                case 3: return rm.GetString("ValueVoucher");
+                case (int)VoucherType.FreeShipment: return rm.GetString("FreeShipment");
+                case (int)VoucherType.Percent: return rm.GetString("PercentVoucher");
+                case (int)VoucherType.Value: return rm.GetString("ValueVoucher");
                 default: return rm.GetString("Unknown");
             }
         }
