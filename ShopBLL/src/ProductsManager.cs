@@ -1151,10 +1151,10 @@ namespace ShopBLL
                 {
                     if (Directory.Exists(path[i]))
                     {
-                        string[] files2 = 
+                        string[] entries = 
                             Directory.GetFileSystemEntries(path[i]);
 
-                        if (files2.Length == 0)
+                        if (entries.Length == 0)
                         {
                             if (Directory.Exists(path[i]))
                             {

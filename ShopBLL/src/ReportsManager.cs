@@ -942,7 +942,7 @@ namespace ShopBLL
 
         #endregion
 
-        #region Cyrstal
+        #region Crystal
 
         #region MultiInvoice
 
@@ -961,8 +961,8 @@ namespace ShopBLL
                     string[] IDs = _RealizationIDs.Split(new char[] { ',' });
                     foreach (string ID in IDs)
                     {
-                        Realization reports = OrderManager.Instance.GetRealizationDetails(Convert.ToInt32(ID));
-                        reports.iCustomer = OrderManager.Instance.GetRealizationCustomer(Convert.ToInt32(ID));
+                        Realization realization = OrderManager.Instance.GetRealizationDetails(Convert.ToInt32(ID));
+                        realization.iCustomer = OrderManager.Instance.GetRealizationCustomer(Convert.ToInt32(ID));
                     }
                 }
 
